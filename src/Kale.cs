@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// A team's castle; under 50 health it counts as weak.
+/// </summary>
+public class Kale : MonoBehaviour
+{
+	public float health = 100f;
+}

@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the example does, from the splash scene, with a PlayerPrefs file of the
+/// test's own; a second Start with the same file is the next run of the program.
+/// </summary>
+public sealed class Play : IDisposable
+{
+	public readonly string prefsFile = Path.Combine(Path.GetTempPath(), "puck-test-" + Guid.NewGuid() + ".txt");
+
+	public Play()
+	{
+		Scenes.Register();
+	}
+
+	public void Start(float seconds = 3.5f)
+	{
+		Driver.Reset(prefsFile);
+		Driver.LoadScene("Splash");
+		Driver.Run(seconds);
+	}
+
+	public static GameObject Find(string path)
+	{
+		return Driver.Find(path);
+	}
+
+	public static string Text(string path)
+	{
+		return Find(path).GetComponent<tk2dTextMesh>().text;
+	}
+
+	public void Dispose()
+	{
+		File.Delete(prefsFile);
+	}
+}
