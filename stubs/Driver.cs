@@ -27,6 +27,7 @@ namespace UnityEngine
 		static readonly List<MonoBehaviour> awaiting = new List<MonoBehaviour>();
 		static bool loading;
 		static float fixedTime;
+		static int frame;
 		internal static string activeScene = "";
 		internal static string pendingScene;
 
@@ -52,8 +53,8 @@ namespace UnityEngine
 			objects.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); awaiting.Clear();
 			Physics2D.Reset();
 			pendingScene = null; activeScene = ""; fixedTime = 0f;
-			Time.time = 0f; Time.timeScale = 1f; Time.frameCount = 0;
-			Input.held = Input.pressed = Input.released = false;
+			Time.time = 0f; Time.timeScale = 1f;
+			Input.held = Input.released = false;
 			TouchScreenKeyboard.current = null;
 			AudioListener.volume = 1f;
 			PlayerPrefs.Open(prefsFile);
@@ -178,10 +179,9 @@ namespace UnityEngine
 		// One frame of dt seconds of real time.
 		public static void Step(float dt = FrameTime)
 		{
-			Time.unscaledDeltaTime = dt;
 			Time.deltaTime = dt * Time.timeScale;
 			Time.time += Time.deltaTime;
-			Time.frameCount++;
+			frame++;
 
 			foreach (MonoBehaviour mb in Live())
 				if (!mb.started && Alive(mb)) { mb.started = true; Send(mb, "Start"); }
@@ -203,13 +203,13 @@ namespace UnityEngine
 				if (call.due <= Time.time && invokes.Remove(call) && !call.owner.destroyed) Send(call.owner, call.method);
 
 			foreach (Coroutine co in coroutines.ToArray())
-				if (!co.done && co.resumeAt <= Time.time) Advance(co);
+				if (!co.done && co.resumeFrame <= frame && co.resumeAt <= Time.time) Advance(co);
 			coroutines.RemoveAll(co => co.done);
 
 			AfterUpdate?.Invoke(Time.deltaTime);
 			foreach (MonoBehaviour mb in Live()) if (mb.started && Alive(mb)) Send(mb, "LateUpdate");
 
-			Input.pressed = Input.released = false;
+			Input.released = false;
 			Input.keysUp.Clear();
 			foreach (Object obj in toDestroy.ToArray()) DestroyNow(obj);
 			toDestroy.Clear();
@@ -231,7 +231,9 @@ namespace UnityEngine
 				if (!top.MoveNext()) { co.stack.Pop(); continue; }
 				object current = top.Current;
 				if (current is IEnumerator nested) { co.stack.Push(nested); continue; }
-				co.resumeAt = current is WaitForSeconds wait ? Time.time + wait.seconds : Time.time + 1e-6f;
+				// WaitForSeconds counts scaled time; anything else waits for the next frame.
+				co.resumeAt = current is WaitForSeconds wait ? Time.time + wait.seconds : Time.time;
+				co.resumeFrame = frame + 1;
 				return;
 			}
 			co.done = true;
@@ -331,7 +333,6 @@ namespace UnityEngine
 		{
 			Input.mousePosition = screen;
 			Input.held = true;
-			Input.pressed = true;
 		}
 
 		static void Release()

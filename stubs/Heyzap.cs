@@ -34,9 +34,7 @@ namespace Heyzap
 		{
 			if (!available) return;
 			available = false;
-			listener?.Invoke("show", "default");
 			listener?.Invoke("incentivized_result_complete", "default");
-			listener?.Invoke("hide", "default");
 		}
 	}
 }

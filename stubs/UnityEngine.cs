@@ -48,8 +48,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-
-		public static T FindObjectOfType<T>() where T : Object { return FindObjectOfType(typeof(T)) as T; }
 	}
 
 	public sealed class GameObject : Object
@@ -148,8 +146,6 @@ namespace UnityEngine
 					Driver.Send(mb, value ? "OnEnable" : "OnDisable");
 			}
 		}
-
-		public bool isActiveAndEnabled { get { return isEnabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -165,13 +161,6 @@ namespace UnityEngine
 			return co;
 		}
 
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine co in Driver.coroutines) if (co.owner == (object)this) co.done = true;
-		}
-
 		public void Invoke(string methodName, float time)
 		{
 			Driver.invokes.Add(new Driver.Invocation { owner = this, method = methodName, due = Time.time + time });
@@ -179,14 +168,14 @@ namespace UnityEngine
 
 		public void CancelInvoke(string methodName) { Driver.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName); }
 		public void CancelInvoke() { Driver.invokes.RemoveAll(i => i.owner == (object)this); }
-		public bool IsInvoking(string methodName) { return Driver.invokes.Exists(i => i.owner == (object)this && i.method == methodName); }
 	}
 
 	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-		internal float resumeAt = -1f;
+		internal float resumeAt;
+		internal int resumeFrame;
 		internal bool done;
 	}
 
@@ -198,16 +187,10 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get; internal set; }
-	}
+	public class AsyncOperation : YieldInstruction { }
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HideInInspector : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
 
 	public class Transform : Component, IEnumerable
 	{
@@ -294,7 +277,6 @@ namespace UnityEngine
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
-		public Color color = Color.white;
 	}
 
 	public class Sprite : Object { }
@@ -319,7 +301,6 @@ namespace UnityEngine
 		public bool loop;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
 		public void PlayOneShot(AudioClip audioClip) { }
 	}
 
@@ -371,12 +352,11 @@ namespace UnityEngine
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
 	}
 
-	public enum KeyCode { None, Escape, Return, Space }
+	public enum KeyCode { None, Escape }
 
 	public static class Debug
 	{
 		public static void Log(object message) { Console.Error.WriteLine(message); }
-		public static void LogWarning(object message) { Console.Error.WriteLine(message); }
 		public static void LogError(object message) { Console.Error.WriteLine(message); }
 	}
 }

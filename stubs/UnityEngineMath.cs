@@ -38,7 +38,6 @@ namespace UnityEngine
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
@@ -51,7 +50,6 @@ namespace UnityEngine
 		}
 
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a + (b - a) * t; }
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
@@ -69,12 +67,10 @@ namespace UnityEngine
 	{
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
 		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-		public static Color Lerp(Color x, Color y, float t) { return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t); }
 	}
 
 	public struct Resolution
@@ -85,27 +81,20 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float Rad2Deg = 57.29578f;
-		public const float Deg2Rad = 0.0174532924f;
 		public const float PI = 3.14159274f;
 
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static int Abs(int i) { return Math.Abs(i); }
 		public static float Acos(float f) { return (float)Math.Acos(f); }
 		public static float Sin(float f) { return (float)Math.Sin(f); }
-		public static float Cos(float f) { return (float)Math.Cos(f); }
-		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-		public static float Min(float a, float b) { return a < b ? a : b; }
-		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
 	}
 
 	public static class Random
 	{
-		static System.Random generator = new System.Random();
-
-		public static void InitState(int seed) { generator = new System.Random(seed); }
+		static readonly System.Random generator = new System.Random();
 
 		// The upper bound is excluded for ints and included for floats.
 		public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }

@@ -13,7 +13,16 @@ namespace UnityEngine
 		public Vector2 offset;
 		public float bounciness = 1f;
 
-		public Rigidbody2D attachedRigidbody { get { return GetComponent<Rigidbody2D>(); } }
+		// The body on this object or on the nearest parent that has one.
+		public Rigidbody2D attachedRigidbody
+		{
+			get
+			{
+				for (Transform t = transform; t != null; t = t.parent)
+					if (t.GetComponent<Rigidbody2D>() is Rigidbody2D body) return body;
+				return null;
+			}
+		}
 		internal Vector2 center { get { return (Vector2)transform.position + Vector2Scale(offset, transform.lossyScale); } }
 		internal static Vector2 Vector2Scale(Vector2 v, Vector3 s) { return new Vector2(v.x * Math.Abs(s.x), v.y * Math.Abs(s.y)); }
 		internal bool Live { get { return enabled && !destroyed && gameObject.activeInHierarchy; } }
@@ -75,7 +84,6 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Vector2 point { get; internal set; }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
@@ -92,7 +100,7 @@ namespace UnityEngine
 			Collider2D best = null;
 			foreach (Collider2D c in Colliders())
 				if (c.OverlapPoint(origin) && (best == null || c.transform.position.z <= best.transform.position.z)) best = c;
-			return new RaycastHit2D { collider = best, point = origin };
+			return new RaycastHit2D { collider = best };
 		}
 
 		static List<Collider2D> Colliders()
@@ -108,10 +116,11 @@ namespace UnityEngine
 		internal static void Simulate(float dt)
 		{
 			List<Collider2D> all = Colliders();
+			HashSet<Rigidbody2D> bodies = new HashSet<Rigidbody2D>();
 			foreach (Collider2D col in all)
 			{
 				Rigidbody2D rb = col.attachedRigidbody;
-				if (rb == null || rb.isKinematic) continue;
+				if (rb == null || rb.isKinematic || !bodies.Add(rb)) continue;
 				rb.velocity += rb.force / rb.mass * dt;
 				rb.angularVelocity += rb.torque / rb.mass * dt;
 				rb.force = Vector2.zero;

@@ -14,21 +14,18 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
 		public static float time { get; internal set; }
 		public static float fixedDeltaTime = 0.02f;
 		public static float timeScale = 1f;
-		public static int frameCount { get; internal set; }
 	}
 
 	public static class Input
 	{
-		internal static bool held, pressed, released;
+		internal static bool held, released;
 		internal static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
 
 		public static Vector3 mousePosition { get; internal set; }
 		public static bool GetMouseButton(int button) { return button == 0 && held; }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && pressed; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && released; }
 		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
 	}
@@ -56,7 +53,6 @@ namespace UnityEngine
 		}
 
 		public static int loadedLevel { get { return SceneManager.GetActiveScene().buildIndex; } }
-		public static string loadedLevelName { get { return SceneManager.GetActiveScene().name; } }
 		public static void LoadLevel(string name) { SceneManager.LoadScene(name); }
 		public static void LoadLevel(int index) { SceneManager.LoadScene(index); }
 
@@ -147,7 +143,6 @@ namespace UnityEngine
 		internal static TouchScreenKeyboard current;
 
 		public string text;
-		public bool active = true;
 
 		public static TouchScreenKeyboard Open(string text)
 		{

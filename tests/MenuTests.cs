@@ -49,10 +49,40 @@ public class MenuTests : IDisposable
 		Assert.Equal(-1, VariableKeeper.Instance.currentIconId);
 
 		PlayerPrefs.SetInt("Coin", 40);
+		PlayerPrefs.SetInt("CurrentIconId", 3);
+		PlayerPrefs.SetInt("CurrentSpecialId", 2);
 		play.Start();
 		Assert.Equal("40", Play.Text("coinText"));
 		Assert.Equal(name, Play.Text("profileText2"));
 		Assert.InRange(PlayerPrefs.GetInt("Old"), 0, 1);
+		Assert.Equal(3, VariableKeeper.Instance.currentIconId);
+		Assert.Equal("Stars", VariableKeeper.Instance.currentSpecialName);
+	}
+
+	[Fact]
+	public void BackFromAMatchOpensTheArenaView()
+	{
+		play.Start();
+		VariableKeeper.Instance.noMatchFounded = true;
+		Driver.LoadScene("MainScene");
+		Driver.Run(0.6f);
+		Assert.Equal(-19.4f, Play.Find("ortaAlan").transform.position.x, 3);
+		Assert.Equal("No Match Found", Play.Text("warningText"));
+		Assert.False(VariableKeeper.Instance.noMatchFounded);
+		Driver.Run(2f);
+		Assert.Null(Play.Find("warningText"));
+
+		PlayerPrefs.SetInt("ArenaId", 2);
+		VariableKeeper.Instance.isShowingFinishScene = true;
+		VariableKeeper.Instance.isAiGame = true;
+		VariableKeeper.Instance.winnerId = 0;
+		Driver.LoadScene("MainScene");
+		Driver.Step();
+		Assert.Null(Play.Find("playAsGuestButton"));
+		Assert.Equal("200", Play.Text("prizeText"));
+		Assert.NotNull(Play.Find("userWinner"));
+		Assert.False(VariableKeeper.Instance.isShowingFinishScene);
+		Assert.Equal(-1, PlayerPrefs.GetInt("EndResult"));
 	}
 
 	[Fact]
