@@ -49,7 +49,11 @@ namespace UnityEngine
 		// engine's domain reload does), PlayerPrefs read from the given file.
 		public static void Reset(string prefsFile)
 		{
-			foreach (GameObject go in objects) go.destroyed = true;
+			foreach (GameObject go in objects)
+			{
+				go.destroyed = true;
+				foreach (Component c in go.components) c.destroyed = true;
+			}
 			objects.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); awaiting.Clear();
 			Physics2D.Reset();
 			pendingScene = null; activeScene = ""; fixedTime = 0f;
@@ -96,8 +100,9 @@ namespace UnityEngine
 			List<MonoBehaviour> ready = new List<MonoBehaviour>(awaiting);
 			awaiting.Clear();
 			foreach (MonoBehaviour mb in ready)
-				if (!mb.destroyed && mb.gameObject.activeInHierarchy) Wake(mb);
-				else if (!mb.destroyed) awaiting.Add(mb);
+				if (mb.destroyed || mb.awoken) continue;
+				else if (mb.gameObject.activeInHierarchy) Wake(mb);
+				else awaiting.Add(mb);
 		}
 
 		internal static void ComponentAdded(Component c)

@@ -96,18 +96,6 @@ public class MenuTests : IDisposable
 	}
 
 	[Fact]
-	public void SavedVolumesPlaceTheSliders()
-	{
-		play.Start();
-		PlayerPrefs.SetFloat("Sound", 0.5f);
-		PlayerPrefs.SetFloat("Music", 0f);
-		play.Start();
-		Assert.Equal(4.45f, Play.Find("soundImlec").transform.position.x, 3);
-		Assert.Equal(0.5f, Play.Find("soundBar").GetComponent<tk2dSprite>().scale.x, 3);
-		Assert.Equal(6.05f, Play.Find("musicImlec").transform.position.x, 3);
-	}
-
-	[Fact]
 	public void OptionsSlideTheBarsAndTheHandleSetsTheVolume()
 	{
 		play.Start();
@@ -130,6 +118,8 @@ public class MenuTests : IDisposable
 
 		play.Start();
 		Assert.Equal(4.45f, Play.Find("soundImlec").transform.position.x, 3);
+		Assert.Equal(0.5f, Play.Find("soundBar").GetComponent<tk2dSprite>().scale.x, 3);
+		Assert.Equal(7.342f, Play.Find("musicImlec").transform.position.x, 3);
 	}
 
 	[Fact]
