@@ -80,11 +80,19 @@ namespace DG.Tweening
 				t.elapsed += dt;
 				if (t.elapsed < t.delay) continue;
 				float k = t.duration <= 0f ? 1f : Mathf.Clamp01((t.elapsed - t.delay) / t.duration);
-				t.apply(Evaluate(t.ease, k));
-				if (k >= 1f)
+				try
+				{
+					t.apply(Evaluate(t.ease, k));
+					if (k >= 1f)
+					{
+						running.Remove(t);
+						t.onComplete?.Invoke();
+					}
+				}
+				catch (Exception e)
 				{
 					running.Remove(t);
-					t.onComplete?.Invoke();
+					Debug.LogError(e);
 				}
 			}
 		}

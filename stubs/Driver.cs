@@ -233,7 +233,10 @@ namespace UnityEngine
 			while (co.stack.Count > 0)
 			{
 				IEnumerator top = co.stack.Peek();
-				if (!top.MoveNext()) { co.stack.Pop(); continue; }
+				bool more;
+				try { more = top.MoveNext(); }
+				catch (Exception e) { Debug.LogError(e); co.done = true; return; }
+				if (!more) { co.stack.Pop(); continue; }
 				object current = top.Current;
 				if (current is IEnumerator nested) { co.stack.Push(nested); continue; }
 				// WaitForSeconds counts scaled time; anything else waits for the next frame.
@@ -303,6 +306,7 @@ namespace UnityEngine
 			if (go == null) return false;
 			if (go.GetComponent<UI.Button>() is UI.Button button && go.GetComponent<Collider2D>() == null)
 			{
+				Step();
 				button.onClick.Invoke();
 				Step();
 				return true;

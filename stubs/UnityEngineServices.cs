@@ -189,7 +189,15 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void Invoke() { foreach (UnityAction call in listeners.ToArray()) call(); }
+		// A listener's exception is logged and the others still run, as in the engine.
+		public void Invoke()
+		{
+			foreach (UnityAction call in listeners.ToArray())
+			{
+				try { call(); }
+				catch (Exception e) { Debug.LogError(e); }
+			}
+		}
 	}
 }
 
