@@ -167,7 +167,6 @@ namespace UnityEngine
 		}
 
 		public void CancelInvoke(string methodName) { Driver.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName); }
-		public void CancelInvoke() { Driver.invokes.RemoveAll(i => i.owner == (object)this); }
 	}
 
 	public sealed class Coroutine
