@@ -116,10 +116,11 @@ namespace UnityEngine
 		internal static void Simulate(float dt)
 		{
 			List<Collider2D> all = Colliders();
+			// Each collider's body, looked up once for the step and the pairs below.
+			Rigidbody2D[] bodyOf = all.ConvertAll(c => c.attachedRigidbody).ToArray();
 			HashSet<Rigidbody2D> bodies = new HashSet<Rigidbody2D>();
-			foreach (Collider2D col in all)
+			foreach (Rigidbody2D rb in bodyOf)
 			{
-				Rigidbody2D rb = col.attachedRigidbody;
 				if (rb == null || rb.isKinematic || !bodies.Add(rb)) continue;
 				rb.velocity += rb.force / rb.mass * dt;
 				rb.angularVelocity += rb.torque / rb.mass * dt;
@@ -137,7 +138,7 @@ namespace UnityEngine
 				for (int j = i + 1; j < all.Count; j++)
 				{
 					Collider2D a = all[i], b = all[j];
-					Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					Rigidbody2D ra = bodyOf[i], rb = bodyOf[j];
 					if ((ra == null && rb == null) || ra == rb) continue;
 					Vector2 normal; float depth;
 					if (!Overlap(a, b, out normal, out depth)) continue;
