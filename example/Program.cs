@@ -108,7 +108,7 @@ public static class Program
 	}
 
 	/// <summary>
-	/// The object's active state, position, scale and colour alpha.
+	/// The object's active state, position, scale, colour alpha and sprite name.
 	/// </summary>
 	public static string ShowObject(string path)
 	{
@@ -122,6 +122,7 @@ public static class Program
 		if (go.GetComponent<tk2dSprite>() != null) alpha = go.GetComponent<tk2dSprite>().color.a;
 		else if (go.GetComponent<tk2dTextMesh>() != null) alpha = go.GetComponent<tk2dTextMesh>().color.a;
 		Vector3 scale = go.GetComponent<tk2dSprite>() != null ? go.GetComponent<tk2dSprite>().scale : go.transform.localScale;
-		return string.Format(CultureInfo.InvariantCulture, "{0}: active {1}, position {2}, scale {3}, alpha {4:F2}\n", PathOf(go.transform), go.activeInHierarchy, go.transform.position, scale, alpha);
+		string sprite = go.GetComponent<tk2dSprite>() != null && go.GetComponent<tk2dSprite>().CurrentSprite.name != string.Empty ? ", sprite " + go.GetComponent<tk2dSprite>().CurrentSprite.name : string.Empty;
+		return string.Format(CultureInfo.InvariantCulture, "{0}: active {1}, position {2}, scale {3}, alpha {4:F2}{5}\n", PathOf(go.transform), go.activeInHierarchy, go.transform.position, scale, alpha, sprite);
 	}
 }

@@ -12,7 +12,11 @@ public static class Scenes
 	{
 		Driver.RegisterScene("Splash", BuildSplash);
 		Driver.RegisterScene("MainScene", BuildMainScene);
+		Driver.RegisterScene("GameSceneWithAI", BuildGameSceneWithAI);
 	}
+
+	// The team colours, as MainScene's colour lists name them; Team0Color and Team1Color index them.
+	static readonly string[] ColorNames = { "Red", "Blue", "Green", "Yellow", "Purple" };
 
 	static GameObject Make(string name, Transform parent, float x = 0f, float y = 0f, bool active = true)
 	{
@@ -76,9 +80,11 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// A SubMenu whose two backgrounds slide in, then its sprites and texts fade in.
+	/// A SubMenu whose two backgrounds slide in, then its sprites and texts fade in. A menu that
+	/// stays open (the pause menu, the tutorial) ends its texts with a hidden one, which never fades
+	/// in, so the menu loads no scene once open.
 	/// </summary>
-	static SubMenu SlidingMenu(string name, Transform parent, string text)
+	static SubMenu SlidingMenu(string name, Transform parent, string text, bool staysOpen = false)
 	{
 		GameObject go = Make(name, parent, 0f, 0f, false);
 		SubMenu menu = go.AddComponent<SubMenu>();
@@ -87,7 +93,7 @@ public static class Scenes
 		tk2dTextMesh label = Label("text", go.transform, 0f, 0f, text);
 		label.gameObject.AddComponent<FadingMenuItem>();
 		menu.spritesToMessWith = new tk2dSprite[0];
-		menu.textMeshesToMessWith = new[] { label };
+		menu.textMeshesToMessWith = staysOpen ? new[] { label, Label("hidden", go.transform, 0f, 0f, "", false) } : new[] { label };
 		menu.pics = new Transform[0];
 		return menu;
 	}
@@ -179,7 +185,8 @@ public static class Scenes
 		finder.pics = go.AddComponent<Pics>();
 		finder.oppenentPicList = picList;
 		finder.loading = loading;
-		Transform scene = Make("opponentFinderScene", match).transform;
+		// At the search panel's place on ortaAlan; the finish scene moves it to ortaAlan's origin.
+		Transform scene = Make("opponentFinderScene", match.parent, 38.8f).transform;
 		finder.opponentFinderScene = scene;
 
 		finder.cups = Make("cups", scene, 0f, 2.4f).transform;
@@ -187,10 +194,9 @@ public static class Scenes
 		{
 			Sprite("cup" + i, finder.cups, 0f, 0f, false);
 		}
-		string[] colors = { "Red", "Blue", "Green", "Yellow", "Purple" };
 		finder.player1Colors = Make("player1Colors", scene, -3.5f, -2f).transform;
 		finder.player2Colors = Make("player2Colors", scene, 3.5f, -2f).transform;
-		foreach (string color in colors)
+		foreach (string color in ColorNames)
 		{
 			Sprite(color, finder.player1Colors, 0f, 0f, false);
 			Sprite(color, finder.player2Colors, 0f, 0f, false);
@@ -223,6 +229,183 @@ public static class Scenes
 		finder.coinParticle2 = Particle("coinParticle2", scene);
 		finder.userWinParticle = Particle("userWinParticle", scene);
 		finder.opponentWinParticle = Particle("opponentWinParticle", scene);
+	}
+
+	/// <summary>
+	/// The board: 16 by 8 tiles (gridCOLUMN_ROW from the bottom left), four walls, a Kale for each
+	/// team, the power-up, an obstacle, and three pucks a team under Teams/Team0 and Teams/Team1;
+	/// the computer's pucks carry AIColliders. In front, the match screen (z -5 and nearer, so it
+	/// takes the pointer first).
+	/// </summary>
+	static void BuildGameSceneWithAI()
+	{
+		Camera();
+		Transform board = Make("Board", null).transform;
+		Sprite("background", board).transform.localPosition = new Vector3(0f, 0f, 1f);
+
+		Transform grids = Make("Grids", board).transform;
+		for (int i = 0; i < 16; i++)
+		{
+			for (int j = 0; j < 8; j++)
+			{
+				tk2dSprite grid = Sprite("grid" + i + "_" + j, grids, -7.5f + i, -3.9f + j);
+				grid.tag = "Grid";
+				grid.SetSprite("grid");
+				BoxCollider2D box = grid.gameObject.AddComponent<BoxCollider2D>();
+				box.isTrigger = true;
+				Sprite("light", grid.transform, 0f, 0f, false).gameObject.AddComponent<Disappear>();
+			}
+		}
+
+		Transform walls = Make("Walls", board).transform;
+		Wall("horizontal", walls, 0f, 4.6f, 20f, 2f);
+		Wall("horizontal", walls, 0f, -5.4f, 20f, 2f);
+		Wall("vertical", walls, -9f, -0.4f, 2f, 10f);
+		Wall("vertical", walls, 9f, -0.4f, 2f, 10f);
+
+		KaleAI[] kales = new KaleAI[2];
+		for (int team = 0; team < 2; team++)
+		{
+			GameObject kale = Sprite("kale" + team, board, team == 0 ? -7.4f : 7.4f, -0.4f).gameObject;
+			kale.tag = "Kale";
+			kale.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 2f);
+			kales[team] = kale.AddComponent<KaleAI>();
+		}
+		GameObject powerUp = Sprite("powerUp", board, 0f, 1.6f).gameObject;
+		powerUp.tag = "PowerUp";
+		powerUp.AddComponent<CircleCollider2D>().radius = 0.4f;
+		GameObject engel = Sprite("engel", board, 0f, -2.4f).gameObject;
+		engel.tag = "Engel";
+		engel.AddComponent<BoxCollider2D>();
+
+		Transform wallHitParticles = Make("wallHitParticles", board).transform;
+		for (int i = 0; i < 4; i++)
+		{
+			Particle("wallHit", wallHitParticles).gameObject.SetActive(false);
+		}
+		Transform teamsParent = Make("Teams", board).transform;
+		Transform[] teams = { Make("Team0", teamsParent).transform, Make("Team1", teamsParent).transform };
+		Vector2[] places = { new Vector2(-5.5f, 1.1f), new Vector2(-5.5f, -2.9f), new Vector2(-3.5f, -0.9f) };
+		for (int team = 0; team < 2; team++)
+		{
+			for (int i = 0; i < places.Length; i++)
+			{
+				Puck("puck" + (i + 1), teams[team], team == 0 ? places[i].x : -places[i].x, places[i].y, team, wallHitParticles);
+			}
+		}
+
+		GameObject controller = Make("GameController", null);
+		GameControllerAI gc = controller.AddComponent<GameControllerAI>();
+		gc.teams = teams;
+		gc.Kales = kales;
+		gc.colorNames = ColorNames;
+		BuildMatchScreen(controller, gc, board);
+	}
+
+	static void Wall(string name, Transform parent, float x, float y, float width, float height)
+	{
+		GameObject wall = Sprite(name, parent, x, y).gameObject;
+		wall.tag = "Duvar";
+		wall.AddComponent<BoxCollider2D>().size = new Vector2(width, height);
+		for (int i = 0; i < 2; i++)
+		{
+			GameObject side = Make("side" + i, wall.transform);
+			side.AddComponent<SkeletonAnimation>();
+			side.AddComponent<Duvar>();
+		}
+	}
+
+	/// <summary>
+	/// A puck: child 0 the arrow above it with the glow as its child, child 1 its shadow; the
+	/// second team's pucks have 8 AIColliders around them, off until the computer looks.
+	/// </summary>
+	static void Puck(string name, Transform team, float x, float y, int teamNo, Transform wallHitParticles)
+	{
+		GameObject puck = Sprite(name, team, x, y).gameObject;
+		puck.transform.localPosition = new Vector3(x, y, -1f);
+		puck.tag = "Team" + teamNo;
+		puck.AddComponent<CircleCollider2D>().radius = 0.4f;
+		Rigidbody2D body = puck.AddComponent<Rigidbody2D>();
+		body.drag = 3f;
+		Transform ok = Sprite("ok", puck.transform).transform;
+		Sprite("glow", ok).gameObject.AddComponent<Disappear>();
+		Sprite("shadow", puck.transform);
+		PlayaAI playa = puck.AddComponent<PlayaAI>();
+		playa.wallHitParticles = wallHitParticles;
+		playa.puckHitParticle = Particle("puckHit", puck.transform).gameObject;
+		playa.puckHitParticle.SetActive(false);
+		if (teamNo == 1)
+		{
+			playa.AIColliders = Make("AIColliders", puck.transform).transform;
+			for (int i = 0; i < 8; i++)
+			{
+				float angle = i * Mathf.PI / 4f;
+				GameObject look = Make("aiCollider" + i, playa.AIColliders, 2.4f * (float)System.Math.Cos(angle), 2.4f * (float)System.Math.Sin(angle), false);
+				CircleCollider2D area = look.AddComponent<CircleCollider2D>();
+				area.radius = 1.2f;
+				area.isTrigger = true;
+				look.AddComponent<SmartColliderAI>();
+			}
+		}
+	}
+
+	static void BuildMatchScreen(GameObject controller, GameControllerAI gc, Transform board)
+	{
+		UIControllerAI ui = controller.AddComponent<UIControllerAI>();
+		Transform screen = Make("UI", null).transform;
+		screen.localPosition = new Vector3(0f, 0f, -5f);
+		ui.background = board.Find("background").GetComponent<tk2dSprite>();
+		ui.topUI = Make("topUI", screen, 0f, 4.9f).transform;
+		gc.teamNames = new[] { Label("team0Name", ui.topUI, -3f, 0f, ""), Label("team1Name", ui.topUI, 3f, 0f, "") };
+		Button("pauseButton", ui.topUI, 8.6f, 0f, 0.8f);
+		Button("leaveMatchButton", ui.topUI, 7.2f, 0f, 1.2f);
+		ui.chatMenuButton = Button("chat", ui.topUI, 5.8f, 0f, 1.2f).GetComponent<Collider2D>();
+		GameObject menuButton = Button("menuButton", ui.topUI, -8.4f, 0f, 0.8f);
+
+		GameObject mini = Make("miniMenu", screen, 0f, 4.1f);
+		ui.miniMenu = mini.AddComponent<MiniMenu>();
+		ui.miniMenu.button = menuButton.GetComponent<Renderer>();
+		ui.miniMenu.hover = menuButton.transform.GetChild(0).GetComponent<Renderer>();
+		ui.soundBar = Button("soundBar", mini.transform, -6.089f, 0f, 1.662f, 0.4f, "Untagged").GetComponent<tk2dSprite>();
+		ui.soundImlec = Button("soundImlec", mini.transform, -5.258f, 0f, 0.3f, 0.5f, "Untagged").transform;
+		ui.soundImlec.localPosition += new Vector3(0f, 0f, -1f);
+
+		ui.chatMenu = Make("chatMenu", screen, 5.8f, 3.9f, false);
+		string[] phrases = { "Hello!", "Well played!", "Good luck!", "Oops!", "Good game!" };
+		for (int i = 0; i < phrases.Length; i++)
+		{
+			GameObject chatButton = Button("chatButton", Make("phrase" + i, ui.chatMenu.transform, 0f, -0.7f * i).transform, 0f, 0f, 2.6f, 0.6f);
+			Label("text", chatButton.transform, 0f, 0f, phrases[i]);
+		}
+		ui.chatBalloonPlayer = Sprite("playerBalloon", screen, -4f, 3f, false);
+		ui.chatBalloonPlayerText = Label("playerBalloonText", ui.chatBalloonPlayer.transform, 0f, 0f, "");
+		ui.chatBalloonAI = Sprite("opponentBalloon", screen, 4f, 3f, false);
+		ui.chatBalloonAIText = Label("opponentBalloonText", ui.chatBalloonAI.transform, 0f, 0f, "");
+
+		SubMenu pause = SlidingMenu("PauseMenu", screen, "Paused", true);
+		pause.transform.localPosition = new Vector3(0f, 0f, -2f);
+		pause.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(19.2f, 10.8f);
+		Button("resumeButton", pause.transform, 0f, -1f, 3f).transform.localPosition += new Vector3(0f, 0f, -1f);
+		Button("restartButton", pause.transform, 0f, -2.2f, 3f).transform.localPosition += new Vector3(0f, 0f, -1f);
+		ui.pauseMenu = pause.gameObject;
+
+		SubMenu tutorial = SlidingMenu("Tutorial", screen, "Drag a puck to shoot it", true);
+		tutorial.transform.localPosition = new Vector3(0f, 0f, -1f);
+		tutorial.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(19.2f, 10.8f);
+		Button("skipButton", tutorial.transform, 0f, -2f, 3f).transform.localPosition += new Vector3(0f, 0f, -1f);
+		tutorial.gameObject.AddComponent<Tutorial>().dragAnim = Sprite("dragAnim", board, -4.5f, -0.9f, false).gameObject;
+		gc.tutorial = tutorial.gameObject;
+
+		gc.plusTenTexts = Make("plusTenTexts", screen, 0f, 1.49f).transform;
+		SubMenu loading = SlidingMenu("loadingScreen", screen, "Loading...");
+		loading.transform.localPosition = new Vector3(0f, 0f, -4f);
+		gc.loadingScreen = loading.gameObject;
+
+		// The screen's colliders only take the pointer; the pucks pass under them.
+		foreach (Collider2D collider in screen.GetComponentsInChildren<Collider2D>(true))
+		{
+			collider.isTrigger = true;
+		}
 	}
 
 	/// <summary>

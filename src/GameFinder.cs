@@ -1,7 +1,9 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
-/// The online matchmaking. Only what the menu calls so far; the search comes with the online job.
+/// The online matchmaking. The search comes with the online job; destroying a match already
+/// loads the match against the computer or brings the menu back with "No Match Found".
 /// </summary>
 public class GameFinder : MonoBehaviour
 {
@@ -35,6 +37,16 @@ public class GameFinder : MonoBehaviour
 
 	public void destroyMatch(bool loadAIScene, bool noMatch)
 	{
+		VariableKeeper.Instance.currentMatchID = 0;
+		if (loadAIScene)
+		{
+			SceneManager.LoadScene("GameSceneWithAI");
+		}
+		else if (noMatch)
+		{
+			VariableKeeper.Instance.noMatchFounded = true;
+			SceneManager.LoadScene("MainScene");
+		}
 	}
 
 	public void getGameScene()

@@ -821,6 +821,7 @@ public class OppenentFinder : MonoBehaviour {
 			yield return new WaitForSeconds (coinWaitTimer);
 		}
 		yield return winnerParticle.enableEmission = false;
+		replayArea.SetActive (true);
 		// isWaiting5 returns to the menu after waitTimer (2 s from isWaiting4), unless
 		// replayRequest clears it first.
 		yield return isWaiting5 = true;
@@ -845,6 +846,7 @@ public class OppenentFinder : MonoBehaviour {
 		}
 		yield return userWinParticle.enableEmission = false;
 		yield return opponentWinParticle.enableEmission = false;
+		replayArea.SetActive (true);
 		yield return isWaiting5 = true;
 	}
 }

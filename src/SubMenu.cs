@@ -142,6 +142,12 @@ public class SubMenu : MonoBehaviour
 			rightBackground.DOLocalMoveX(RIGHT_BACKGROUND_DISARI_X, 0.5f);
 			closed = true;
 		}
+		else if (closed && leftBackground.localPosition.x <= LEFT_BACKGROUND_DISARI_X + 0.01f)
+		{
+			// Once slid out the menu hides, so the next SetActive(true) opens it again.
+			closed = false;
+			gameObject.SetActive(false);
+		}
 		#region onlineGameBeginSimple
 		if (VariableKeeper.Instance.isServer && isStartingOnlineGame)
 		{
