@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,7 +13,8 @@ public static class Scenes
 	{
 		Driver.RegisterScene("Splash", BuildSplash);
 		Driver.RegisterScene("MainScene", BuildMainScene);
-		Driver.RegisterScene("GameSceneWithAI", BuildGameSceneWithAI);
+		Driver.RegisterScene("GameSceneWithAI", () => BuildGameScene(false));
+		Driver.RegisterScene("GameScene", () => BuildGameScene(true));
 	}
 
 	// The team colours, as MainScene's colour lists name them; Team0Color and Team1Color index them.
@@ -235,9 +237,10 @@ public static class Scenes
 	/// The board: 16 by 8 tiles (gridCOLUMN_ROW from the bottom left), four walls, a Kale for each
 	/// team, the power-up, an obstacle, and three pucks a team under Teams/Team0 and Teams/Team1;
 	/// the computer's pucks carry AIColliders. In front, the match screen (z -5 and nearer, so it
-	/// takes the pointer first).
+	/// takes the pointer first). The online game scene holds the same with the networked scripts;
+	/// their fields are set by name, as the engine loads a scene's values.
 	/// </summary>
-	static void BuildGameSceneWithAI()
+	static void BuildGameScene(bool online)
 	{
 		Camera();
 		Transform board = Make("Board", null).transform;
@@ -263,13 +266,13 @@ public static class Scenes
 		Wall("vertical", walls, -9f, -0.4f, 2f, 10f);
 		Wall("vertical", walls, 9f, -0.4f, 2f, 10f);
 
-		KaleAI[] kales = new KaleAI[2];
+		Array kales = Array.CreateInstance(online ? typeof(Kale) : typeof(KaleAI), 2);
 		for (int team = 0; team < 2; team++)
 		{
 			GameObject kale = Sprite("kale" + team, board, team == 0 ? -7.4f : 7.4f, -0.4f).gameObject;
 			kale.tag = "Kale";
 			kale.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 2f);
-			kales[team] = kale.AddComponent<KaleAI>();
+			kales.SetValue(kale.AddComponent(online ? typeof(Kale) : typeof(KaleAI)), team);
 		}
 		GameObject powerUp = Sprite("powerUp", board, 0f, 1.6f).gameObject;
 		powerUp.tag = "PowerUp";
@@ -290,16 +293,20 @@ public static class Scenes
 		{
 			for (int i = 0; i < places.Length; i++)
 			{
-				Puck("puck" + (i + 1), teams[team], team == 0 ? places[i].x : -places[i].x, places[i].y, team, wallHitParticles);
+				Puck("puck" + (i + 1), teams[team], team == 0 ? places[i].x : -places[i].x, places[i].y, team, wallHitParticles, online);
 			}
 		}
 
 		GameObject controller = Make("GameController", null);
-		GameControllerAI gc = controller.AddComponent<GameControllerAI>();
+		dynamic gc = controller.AddComponent(online ? typeof(GameController) : typeof(GameControllerAI));
 		gc.teams = teams;
-		gc.Kales = kales;
+		gc.Kales = (dynamic)kales;
 		gc.colorNames = ColorNames;
-		BuildMatchScreen(controller, gc, board);
+		BuildMatchScreen(controller, gc, board, online);
+		if (online)
+		{
+			controller.AddComponent<InGameInputManager>();
+		}
 	}
 
 	static void Wall(string name, Transform parent, float x, float y, float width, float height)
@@ -317,9 +324,9 @@ public static class Scenes
 
 	/// <summary>
 	/// A puck: child 0 the arrow above it with the glow as its child, child 1 its shadow; the
-	/// second team's pucks have 8 AIColliders around them, off until the computer looks.
+	/// computer's pucks have 8 AIColliders around them, off until the computer looks.
 	/// </summary>
-	static void Puck(string name, Transform team, float x, float y, int teamNo, Transform wallHitParticles)
+	static void Puck(string name, Transform team, float x, float y, int teamNo, Transform wallHitParticles, bool online)
 	{
 		GameObject puck = Sprite(name, team, x, y).gameObject;
 		puck.transform.localPosition = new Vector3(x, y, -1f);
@@ -330,11 +337,11 @@ public static class Scenes
 		Transform ok = Sprite("ok", puck.transform).transform;
 		Sprite("glow", ok).gameObject.AddComponent<Disappear>();
 		Sprite("shadow", puck.transform);
-		PlayaAI playa = puck.AddComponent<PlayaAI>();
+		dynamic playa = puck.AddComponent(online ? typeof(Playa) : typeof(PlayaAI));
 		playa.wallHitParticles = wallHitParticles;
 		playa.puckHitParticle = Particle("puckHit", puck.transform).gameObject;
 		playa.puckHitParticle.SetActive(false);
-		if (teamNo == 1)
+		if (teamNo == 1 && !online)
 		{
 			playa.AIColliders = Make("AIColliders", puck.transform).transform;
 			for (int i = 0; i < 8; i++)
@@ -349,18 +356,19 @@ public static class Scenes
 		}
 	}
 
-	static void BuildMatchScreen(GameObject controller, GameControllerAI gc, Transform board)
+	static void BuildMatchScreen(GameObject controller, dynamic gc, Transform board, bool online)
 	{
-		UIControllerAI ui = controller.AddComponent<UIControllerAI>();
+		dynamic ui = controller.AddComponent(online ? typeof(UIController) : typeof(UIControllerAI));
 		Transform screen = Make("UI", null).transform;
 		screen.localPosition = new Vector3(0f, 0f, -5f);
 		ui.background = board.Find("background").GetComponent<tk2dSprite>();
-		ui.topUI = Make("topUI", screen, 0f, 4.9f).transform;
-		gc.teamNames = new[] { Label("team0Name", ui.topUI, -3f, 0f, ""), Label("team1Name", ui.topUI, 3f, 0f, "") };
-		Button("pauseButton", ui.topUI, 8.6f, 0f, 0.8f);
-		Button("leaveMatchButton", ui.topUI, 7.2f, 0f, 1.2f);
-		ui.chatMenuButton = Button("chat", ui.topUI, 5.8f, 0f, 1.2f).GetComponent<Collider2D>();
-		GameObject menuButton = Button("menuButton", ui.topUI, -8.4f, 0f, 0.8f);
+		Transform topUI = Make("topUI", screen, 0f, 4.9f).transform;
+		ui.topUI = topUI;
+		gc.teamNames = new[] { Label("team0Name", topUI, -3f, 0f, ""), Label("team1Name", topUI, 3f, 0f, "") };
+		Button("pauseButton", topUI, 8.6f, 0f, 0.8f);
+		Button("leaveMatchButton", topUI, 7.2f, 0f, 1.2f);
+		ui.chatMenuButton = Button("chat", topUI, 5.8f, 0f, 1.2f).GetComponent<Collider2D>();
+		GameObject menuButton = Button("menuButton", topUI, -8.4f, 0f, 0.8f);
 
 		GameObject mini = Make("miniMenu", screen, 0f, 4.1f);
 		ui.miniMenu = mini.AddComponent<MiniMenu>();

@@ -1,9 +1,10 @@
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// The online matchmaking. The search comes with the online job; destroying a match already
-/// loads the match against the computer or brings the menu back with "No Match Found".
+/// The online matchmaking: an arena's search joins that arena's open match or creates one, and a
+/// destroyed match leads to the match against the computer or back to the menu.
 /// </summary>
 public class GameFinder : MonoBehaviour
 {
@@ -26,8 +27,29 @@ public class GameFinder : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The side that joins is the client; the side that creates the match is the server. With the
+	/// port taken by another arena's match this side is neither, and the search runs out.
+	/// </summary>
 	public void startGameFinder(string arena)
 	{
+		VariableKeeper.Instance.isAiGame = false;
+		foreach (MatchInfoSnapshot match in NetworkManager.ListMatches())
+		{
+			if (match.name == arena && NetworkManager.JoinMatch(match.networkId))
+			{
+				VariableKeeper.Instance.isServer = false;
+				MenuLobbyManager.Instance.isServer = false;
+				OppenentFinder.Instance.isJoiningToALobby = true;
+				VariableKeeper.Instance.currentMatchID = match.networkId;
+				return;
+			}
+		}
+		ulong networkId;
+		bool created = NetworkManager.CreateMatch(arena, out networkId);
+		VariableKeeper.Instance.isServer = created;
+		MenuLobbyManager.Instance.isServer = created;
+		VariableKeeper.Instance.currentMatchID = networkId;
 	}
 
 	public void destroyMatch(bool loadAIScene)
@@ -37,6 +59,7 @@ public class GameFinder : MonoBehaviour
 
 	public void destroyMatch(bool loadAIScene, bool noMatch)
 	{
+		NetworkManager.DestroyMatch();
 		VariableKeeper.Instance.currentMatchID = 0;
 		if (loadAIScene)
 		{
@@ -49,7 +72,11 @@ public class GameFinder : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The server loads the online game scene, and the client follows.
+	/// </summary>
 	public void getGameScene()
 	{
+		NetworkManager.ServerChangeScene("GameScene");
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.Networking;
 using Xunit;
 
 public class MatchTests : IDisposable
@@ -91,7 +92,9 @@ public class MatchTests : IDisposable
 		Assert.Equal("No Internet Connection", Play.Text("warningText"));
 
 		Driver.Click("arena2");
+		Assert.Contains(NetworkManager.ListMatches(), match => match.name == "arena2");
 		Driver.Run(16f);
+		Assert.Empty(NetworkManager.ListMatches());
 		Assert.Equal("MainScene", Driver.ActiveScene);
 		Assert.Equal("No Match Found", Play.Text("warningText"));
 		Assert.Equal(-19.4f, Position("ortaAlan").x, 1);

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +14,15 @@ using Xunit;
 public sealed class Play : IDisposable
 {
 	public readonly string prefsFile = Path.Combine(Path.GetTempPath(), "puck-test-" + Guid.NewGuid() + ".txt");
+
+	// The tests' matches listen on a port of their own.
+	static Play()
+	{
+		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		Environment.SetEnvironmentVariable("PUCK_PORT", ((IPEndPoint)free.LocalEndpoint).Port.ToString());
+		free.Stop();
+	}
 
 	public Play()
 	{
