@@ -416,8 +416,8 @@ public static class Scenes
 		GameObject item = Make(name, parent);
 		item.AddComponent<UnityEngine.UI.Button>();
 		UIText("Text", Make("price", item.transform).transform, price);
-		Make("equip", item.transform, 0f, 0f, false);
-		Make("equipped", item.transform, 0f, 0f, false);
+		UIText("equip", item.transform, "Equip").gameObject.SetActive(false);
+		UIText("equipped", item.transform, "Equipped").gameObject.SetActive(false);
 		UIText("Text", item.transform, label);
 		return item.transform;
 	}
@@ -457,9 +457,10 @@ public static class Scenes
 			icon.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => shop.onIconClicked(icon));
 		}
 		string[] specials = { "Fire", "Ice", "Stars", "Smoke", "Rainbow" };
+		string[] specialPrices = { "1.000", "1.500", "2.000", "2.500", "3.000" };
 		for (int i = 0; i < specials.Length; i++)
 		{
-			Transform special = ShopItem(specials[i], shop.specialsScene.transform, specials[i], "1.000");
+			Transform special = ShopItem(specials[i], shop.specialsScene.transform, specials[i], specialPrices[i]);
 			special.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => shop.onSpecialClicked(special));
 		}
 		int[] packs = { 250, 1000, 2500, 10000, 50000 };

@@ -1,8 +1,8 @@
 using UnityEngine;
+using Facebook.Unity;
 
 /// <summary>
-/// The Facebook account: sign-in and the names shown on the menu. Only what the menu calls so far;
-/// the sign-in comes with the Facebook job.
+/// The Facebook account: sign-in and the names shown on the menu.
 /// </summary>
 public class FacebookRelated : MonoBehaviour
 {
@@ -31,5 +31,22 @@ public class FacebookRelated : MonoBehaviour
 
 	public void FacebookLogin()
 	{
+		FB.LogIn(onLogedIn);
+	}
+
+	/// <summary>
+	/// A cancelled sign-in never gets here, so the guest name stays. Names past 20 characters are
+	/// cut as the menu cuts them: the first 19 plus ".".
+	/// </summary>
+	void onLogedIn(string id, string name)
+	{
+		myId = id;
+		PlayerPrefs.SetInt("FacebookLogedIn", 1);
+		if (name.Length > 20)
+		{
+			name = name.Substring(0, 19) + ".";
+		}
+		profileText.text = name;
+		profileText2.text = name;
 	}
 }

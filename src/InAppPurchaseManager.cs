@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The store's coin packs and the no-ads purchase. Only what the shop calls so far; the purchases
-/// come with the shop job.
+/// The store's coin packs and the no-ads purchase. Each Buy asks the store for its product; only a
+/// paid answer grants it: the pack's coins are added and shown, or NoAds is stored as "Closed".
 /// </summary>
 public class InAppPurchaseManager : MonoBehaviour
 {
@@ -27,25 +27,37 @@ public class InAppPurchaseManager : MonoBehaviour
 
 	public void BuyNoAds()
 	{
+		Store.Buy("NoAds", delegate { PlayerPrefs.SetString("NoAds", "Closed"); });
 	}
 
 	public void Buy250Coins()
 	{
+		Store.Buy("250Coins", delegate { addCoins(250); });
 	}
 
 	public void Buy1000Coins()
 	{
+		Store.Buy("1000Coins", delegate { addCoins(1000); });
 	}
 
 	public void Buy2500Coins()
 	{
+		Store.Buy("2500Coins", delegate { addCoins(2500); });
 	}
 
 	public void Buy10000Coins()
 	{
+		Store.Buy("10000Coins", delegate { addCoins(10000); });
 	}
 
 	public void Buy50000Coins()
 	{
+		Store.Buy("50000Coins", delegate { addCoins(50000); });
+	}
+
+	void addCoins(int coinCount)
+	{
+		PlayerPrefs.SetInt("Coin", PlayerPrefs.GetInt("Coin") + coinCount);
+		MenuController.Instance.coinText.text = PlayerPrefs.GetInt("Coin").ToString();
 	}
 }
