@@ -68,7 +68,7 @@ public class OnlineTests : IDisposable
 		{
 			server.ErrorDataReceived += (sender, e) => { };
 			server.BeginErrorReadLine();
-			server.StandardInput.Write("wait 4\nclick playAsGuestButton\nwait 0.6\nclick arena1\nwait 16\ndrag Team0/puck3 3 0\nwait 12\nshow Team1/puck1\nclick leaveMatchButton\nwait 4\n");
+			server.StandardInput.Write("wait 4\nclick playAsGuestButton\nwait 0.6\nclick arena1\nwait 16\ndrag Team0/puck3 3 0\nclick chat\nwait 0.3\nclick phrase1/chatButton\nwait 12\nshow Team1/puck1\nclick leaveMatchButton\nwait 4\n");
 			server.StandardInput.Close();
 
 			play.Start();
@@ -90,6 +90,7 @@ public class OnlineTests : IDisposable
 			GameController gc = GameController.Instance;
 			Assert.True(RunUntil(() => gc.Turn == 1, 25f));
 			Assert.Equal(2.79f, Play.Find("Team0/puck3").transform.position.x, 2);
+			Assert.Equal("Well played!", UIController.Instance.chatBalloonAIText.text);
 			Driver.Drag("Team1/puck1", -3f, 0f);
 			Assert.True(RunUntil(() => gc.Turn == 0, 8f));
 			Vector3 shot = Play.Find("Team1/puck1").transform.position;
