@@ -75,6 +75,7 @@ namespace UnityEngine.Networking
 		{
 			TcpClient client = new TcpClient();
 			client.Connect(IPAddress.Loopback, Port);
+			client.ReceiveTimeout = 1000;
 			return client;
 		}
 
@@ -109,24 +110,29 @@ namespace UnityEngine.Networking
 				while (true)
 				{
 					TcpClient client = serving.AcceptTcpClient();
-					StreamReader reader = new StreamReader(client.GetStream());
-					StreamWriter w = new StreamWriter(client.GetStream()) { AutoFlush = true };
-					string request = reader.ReadLine();
-					if (request == "LIST")
+					client.ReceiveTimeout = 1000;
+					try
 					{
-						if (peer == null) w.WriteLine("MATCH\t" + matchId + "\t" + matchName + "\t1");
-						client.Close();
+						StreamReader reader = new StreamReader(client.GetStream());
+						StreamWriter w = new StreamWriter(client.GetStream()) { AutoFlush = true };
+						string request = reader.ReadLine();
+						if (request == "LIST")
+						{
+							if (peer == null) w.WriteLine("MATCH\t" + matchId + "\t" + matchName + "\t1");
+							client.Close();
+						}
+						else if (request == "JOIN\t" + matchId && peer == null)
+						{
+							w.WriteLine("OK");
+							Attach(client, reader, w);
+							incoming.Enqueue(new[] { "CONNECT" });
+						}
+						else client.Close();
 					}
-					else if (request == "JOIN\t" + matchId && peer == null)
-					{
-						w.WriteLine("OK");
-						Attach(client, reader, w);
-						incoming.Enqueue(new[] { "CONNECT" });
-					}
-					else client.Close();
+					catch (IOException) { client.Close(); }
 				}
 			}
-			catch (Exception e) when (e is SocketException || e is IOException || e is ObjectDisposedException || e is InvalidOperationException) { }
+			catch (Exception e) when (e is SocketException || e is ObjectDisposedException || e is InvalidOperationException) { }
 		}
 
 		public static bool JoinMatch(ulong networkId)
@@ -152,6 +158,7 @@ namespace UnityEngine.Networking
 
 		static void Attach(TcpClient client, StreamReader reader, StreamWriter w)
 		{
+			client.ReceiveTimeout = 0;
 			peer = client;
 			writer = w;
 			new Thread(() =>
