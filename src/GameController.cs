@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -156,17 +157,44 @@ public class GameController : MonoBehaviour
 		playa.moveMothafcka(new Vector2(forceX, forceY));
 	}
 
+	/// <summary>
+	/// Sends the server's places of the pucks with the turn's end.
+	/// </summary>
 	public void CallRpcEndTurn()
 	{
-		RpcEndTurn();
-		NetworkManager.Send(this, "RpcEndTurn");
+		List<string> places = new List<string>();
+		foreach (Transform team in teams)
+		{
+			foreach (Transform puck in team)
+			{
+				places.Add(puck.position.x.ToString(CultureInfo.InvariantCulture) + "," + puck.position.y.ToString(CultureInfo.InvariantCulture));
+			}
+		}
+		RpcEndTurn(string.Join(";", places));
+		NetworkManager.Send(this, "RpcEndTurn", string.Join(";", places));
 	}
 
 	/// <summary>
-	/// Passes the turn; after maxTurns the server finds the team with more tiles the winner.
+	/// Passes the turn; after maxTurns the server finds the team with more tiles the winner. The
+	/// client's pucks take the server's places, as a power-up's resizing runs with each side's frames
+	/// and may part the boards.
 	/// </summary>
-	public void RpcEndTurn()
+	public void RpcEndTurn(string places)
 	{
+		if (!isServer)
+		{
+			string[] place = places.Split(';');
+			int i = 0;
+			foreach (Transform team in teams)
+			{
+				foreach (Transform puck in team)
+				{
+					string[] xy = place[i++].Split(',');
+					puck.position = new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture), puck.position.z);
+					puck.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+				}
+			}
+		}
 		onPlay = false;
 		movingNoMo.Clear();
 		if (isFinished)
