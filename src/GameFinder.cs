@@ -33,6 +33,8 @@ public class GameFinder : MonoBehaviour
 	/// </summary>
 	public void startGameFinder(string arena)
 	{
+		// Online until the search falls back to the computer, so the finish scene reads the winner
+		// from this side's seat.
 		VariableKeeper.Instance.isAiGame = false;
 		foreach (MatchInfoSnapshot match in NetworkManager.ListMatches())
 		{
