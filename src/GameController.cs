@@ -170,8 +170,9 @@ public class GameController : MonoBehaviour
 				places.Add(puck.position.x.ToString(CultureInfo.InvariantCulture) + "," + puck.position.y.ToString(CultureInfo.InvariantCulture));
 			}
 		}
-		RpcEndTurn(string.Join(";", places));
-		NetworkManager.Send(this, "RpcEndTurn", string.Join(";", places));
+		string state = string.Join(";", places);
+		RpcEndTurn(state);
+		NetworkManager.Send(this, "RpcEndTurn", state);
 	}
 
 	/// <summary>
