@@ -72,6 +72,11 @@ public class GameFinder : MonoBehaviour
 			VariableKeeper.Instance.noMatchFounded = true;
 			SceneManager.LoadScene("MainScene");
 		}
+		else if (VariableKeeper.Instance.isServer)
+		{
+			// The server's session ends in the offline scene; the client moves its own menu.
+			SceneManager.LoadScene("MainScene");
+		}
 	}
 
 	/// <summary>

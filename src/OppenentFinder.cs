@@ -274,6 +274,7 @@ public class OppenentFinder : MonoBehaviour {
 						// match instead.
 						if (playArenaId == 1) {
 							VariableKeeper.Instance.isAiGame = true;
+							PlayerPrefs.SetInt ("AIGame", 1);
 							isWaiting2 = true;
 							prizeArea.SetActive (true);
 							opponentBetArea.SetActive (true);

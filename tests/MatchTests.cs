@@ -64,6 +64,7 @@ public class MatchTests : IDisposable
 	{
 		play.Start();
 		PlayerPrefs.SetInt("FirstGame", 1);
+		PlayerPrefs.SetInt("AIGame", 0);
 		Driver.Click("playAsGuestButton");
 		Driver.Click("arena1");
 		Driver.Run(16f);
@@ -74,6 +75,7 @@ public class MatchTests : IDisposable
 		Driver.Run(5f);
 		Assert.Equal("GameSceneWithAI", Driver.ActiveScene);
 		Assert.Equal(new[] { "Red", "Blue", "Green", "Yellow", "Purple" }[PlayerPrefs.GetInt("Team1Color")], Play.Text("team1Name"));
+		Assert.True(Play.Find("Team1/puck1").GetComponent<PlayaAI>().isAI);
 	}
 
 	[Fact]

@@ -40,9 +40,9 @@ public class OnlineTests : IDisposable
 	/// <summary>
 	/// The online game scene as the two sides load it, this side the server or the client.
 	/// </summary>
-	void StartOnlineMatch(bool isServer)
+	void StartOnlineMatch(bool isServer, float seconds = 3.5f)
 	{
-		play.Start();
+		play.Start(seconds);
 		PlayerPrefs.SetInt("Coin", 200);
 		PlayerPrefs.SetInt("BetAmount", 25);
 		PlayerPrefs.SetInt("PrizeAmount", 50);
@@ -152,10 +152,24 @@ public class OnlineTests : IDisposable
 	[Fact]
 	public void ForfeitLosesForTheLeaverOnEachSide()
 	{
-		StartOnlineMatch(true);
+		StartOnlineMatch(true, 121f);
 		InGameInputManager.Instance.CallCmdForfeited(true);
 		Assert.Equal(1, VariableKeeper.Instance.winnerId);
 		Assert.Equal(175, PlayerPrefs.GetInt("Coin"));
+		// When the finish scene runs out, the server is back on the arena panel, with the ad due.
+		TextWriter error = Console.Error;
+		StringWriter logged = new StringWriter();
+		Console.SetError(logged);
+		try
+		{
+			Driver.Run(15f);
+		}
+		finally
+		{
+			Console.SetError(error);
+		}
+		Assert.Equal(-19.4f, Play.Find("ortaAlan").transform.position.x, 1);
+		Assert.Contains("Heyzap interstitial shown", logged.ToString());
 
 		StartOnlineMatch(false);
 		GameController.Instance.RpcFinishMatch(1);
