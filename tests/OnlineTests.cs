@@ -157,19 +157,9 @@ public class OnlineTests : IDisposable
 		Assert.Equal(1, VariableKeeper.Instance.winnerId);
 		Assert.Equal(175, PlayerPrefs.GetInt("Coin"));
 		// When the finish scene runs out, the server is back on the arena panel, with the ad due.
-		TextWriter error = Console.Error;
-		StringWriter logged = new StringWriter();
-		Console.SetError(logged);
-		try
-		{
-			Driver.Run(15f);
-		}
-		finally
-		{
-			Console.SetError(error);
-		}
+		string logged = Play.Logged(() => Driver.Run(15f));
 		Assert.Equal(-19.4f, Play.Find("ortaAlan").transform.position.x, 1);
-		Assert.Contains("Heyzap interstitial shown", logged.ToString());
+		Assert.Contains("Heyzap interstitial shown", logged);
 
 		StartOnlineMatch(false);
 		GameController.Instance.RpcFinishMatch(1);

@@ -46,6 +46,25 @@ public sealed class Play : IDisposable
 		return Find(path).GetComponent<tk2dTextMesh>().text;
 	}
 
+	/// <summary>
+	/// What the services wrote to standard error while run ran.
+	/// </summary>
+	public static string Logged(Action run)
+	{
+		TextWriter error = Console.Error;
+		StringWriter logged = new StringWriter();
+		Console.SetError(logged);
+		try
+		{
+			run();
+		}
+		finally
+		{
+			Console.SetError(error);
+		}
+		return logged.ToString();
+	}
+
 	public void Dispose()
 	{
 		File.Delete(prefsFile);

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -32,20 +31,12 @@ public class ShopTests : IDisposable
 	/// </summary>
 	static string BackFromAMatch()
 	{
-		TextWriter error = Console.Error;
-		StringWriter logged = new StringWriter();
-		Console.SetError(logged);
-		try
+		return Play.Logged(() =>
 		{
 			VariableKeeper.Instance.isMatchFinished = true;
 			Driver.LoadScene("MainScene");
 			Driver.Step();
-		}
-		finally
-		{
-			Console.SetError(error);
-		}
-		return logged.ToString();
+		});
 	}
 
 	[Fact]
