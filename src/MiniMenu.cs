@@ -73,6 +73,8 @@ public class MiniMenu : MonoBehaviour
 		open = false;
 		hover.enabled = false;
 		button.enabled = true;
+		// A fade-in's pending switch-on is dropped, so a menu closed within it stays unclickable.
+		StopAllCoroutines ();
 		// A zero delay still runs through the coroutine's wait before the colliders switch off.
 		StartCoroutine (SetColliders (false, 0f));
 		for (int i = 0; i < sprites.Length; i++) {

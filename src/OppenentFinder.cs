@@ -353,8 +353,8 @@ public class OppenentFinder : MonoBehaviour {
 			}
 		}
 
-		// maxWaitTimer starts at 25 s when the search begins. On expiry the server destroys its
-		// match, while a client records no match and reloads the active scene.
+		// maxWaitTimer starts at 25 s when the search begins, and getLastPic clears it. On expiry the
+		// server destroys its match, while a client records no match and reloads the active scene.
 		if (maxWaitTimer > 0f) {
 			maxWaitTimer -= Time.deltaTime;
 			if (maxWaitTimer <= 0f) {
@@ -373,10 +373,11 @@ public class OppenentFinder : MonoBehaviour {
 
 	/// <summary>
 	/// This is called when an online opponent is found. It shortens the search so the final picture
-	/// change and the reveal happen within a second.
+	/// change and the reveal happen within a second, and stops the 25 s give-up timer.
 	/// </summary>
 	public void getLastPic()
 	{
+		maxWaitTimer = 0f;
 		isLastChange = true;
 		onlineWaitTimer = 0.8f;
 		opponentFindTimer = 0.75f;

@@ -249,12 +249,12 @@ public class Playa : MonoBehaviour {
 
     /// <summary>
     /// Each AI collider scores one candidate shot, and the highest wins. A tie replaces the current
-    /// pick with a 50% chance. A score of 0 also ties the starting value, so when every score is 0
-    /// a direction is still chosen.
+    /// pick with a 50% chance. The starting value is below every score, so the first collider is
+    /// always picked and a direction is still chosen when every score is 0.
     /// </summary>
     public int CalculateAIScore() {
 
-        int bestScore = 0; float forceYo = 0; Vector2 directionYo = Vector2.zero;
+        int bestScore = -1; float forceYo = 0; Vector2 directionYo = Vector2.zero;
 
         foreach (Transform child in AIColliders) {
             float force;

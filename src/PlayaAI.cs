@@ -213,7 +213,7 @@ public class PlayaAI : MonoBehaviour {
     /// </summary>
     public int CalculateAIScore() {
 
-        int bestScore = 0; float forceYo = 0; Vector2 directionYo = Vector2.zero;
+        int bestScore = -1; float forceYo = 0; Vector2 directionYo = Vector2.zero;
 
         foreach (Transform child in AIColliders) {
             float force;

@@ -370,8 +370,10 @@ public class UIController : MonoBehaviour
 		col2.a = 1;
 		chatBalloonPlayer.color = col2;
 		chatBalloonPlayer.gameObject.SetActive(true);
-		DOTween.ToAlpha(()=>chatBalloonPlayer.color,x=>chatBalloonPlayer.color= x,0,0.5f).SetDelay(2f);
-		DOTween.ToAlpha(()=>chatBalloonPlayerText.color,x=>chatBalloonPlayerText.color= x,0,0.5f).SetDelay(2f).OnComplete(()=>chatBalloonPlayer.gameObject.SetActive(false));
+		// The last message's fades stop, so they neither fade nor hide this one.
+		DOTween.Kill(chatBalloonPlayer);
+		DOTween.ToAlpha(()=>chatBalloonPlayer.color,x=>chatBalloonPlayer.color= x,0,0.5f).SetDelay(2f).SetTarget(chatBalloonPlayer);
+		DOTween.ToAlpha(()=>chatBalloonPlayerText.color,x=>chatBalloonPlayerText.color= x,0,0.5f).SetDelay(2f).SetTarget(chatBalloonPlayer).OnComplete(()=>chatBalloonPlayer.gameObject.SetActive(false));
 
 		if (VariableKeeper.Instance.isServer)
 		{
@@ -393,8 +395,9 @@ public class UIController : MonoBehaviour
 		col2.a = 1;
 		chatBalloonAI.color = col2;
 		chatBalloonAI.gameObject.SetActive(true);
-		DOTween.ToAlpha(()=>chatBalloonAI.color,x=>chatBalloonAI.color= x,0,0.5f).SetDelay(2f);
-		DOTween.ToAlpha(()=>chatBalloonAIText.color,x=>chatBalloonAIText.color= x,0,0.5f).SetDelay(2f).OnComplete(()=>chatBalloonAI.gameObject.SetActive(false));
+		DOTween.Kill(chatBalloonAI);
+		DOTween.ToAlpha(()=>chatBalloonAI.color,x=>chatBalloonAI.color= x,0,0.5f).SetDelay(2f).SetTarget(chatBalloonAI);
+		DOTween.ToAlpha(()=>chatBalloonAIText.color,x=>chatBalloonAIText.color= x,0,0.5f).SetDelay(2f).SetTarget(chatBalloonAI).OnComplete(()=>chatBalloonAI.gameObject.SetActive(false));
 	}
 
 	/// <summary>

@@ -383,9 +383,10 @@ public class UIControllerAI : MonoBehaviour
 
             chatBalloonPlayer.gameObject.SetActive(true);
             // The balloon's fade has no callback; the text fade's OnComplete hides the object for
-            // both.
-            DOTween.ToAlpha(() => chatBalloonPlayer.color, x => chatBalloonPlayer.color = x, 0, .5f).SetDelay(2f);
-            DOTween.ToAlpha(() => chatBalloonPlayerText.color, x => chatBalloonPlayerText.color = x, 0, .5f).SetDelay(2f).
+            // both. The last phrase's fades stop first, so they neither hide this one nor answer.
+            DOTween.Kill(chatBalloonPlayer);
+            DOTween.ToAlpha(() => chatBalloonPlayer.color, x => chatBalloonPlayer.color = x, 0, .5f).SetDelay(2f).SetTarget(chatBalloonPlayer);
+            DOTween.ToAlpha(() => chatBalloonPlayerText.color, x => chatBalloonPlayerText.color = x, 0, .5f).SetDelay(2f).SetTarget(chatBalloonPlayer).
                 OnComplete(() =>
                 {
                     chatBalloonPlayer.gameObject.SetActive(false);

@@ -172,7 +172,7 @@ public class adController : MonoBehaviour {
 			timeCheckStart(afterIncentivizedDelay);
 			PlayerPrefs.SetInt("Coin", PlayerPrefs.GetInt("Coin") + 75);
 			MenuController.Instance.coinText.text = PlayerPrefs.GetInt("Coin").ToString();
-			GameAnalytics.NewResourceEvent(GAResourceFlowType.Sink, "Coins", 75f, "KillAppInGameBet",
+			GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Coins", 75f, "KillAppInGameBet",
 				"CoinInGame");
 			GameAnalytics.NewDesignEvent("FreeCoinEarned");
 		}

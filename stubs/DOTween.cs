@@ -34,6 +34,7 @@ namespace DG.Tweening
 	{
 		public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
 		public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
+		public static T SetTarget<T>(this T t, UnityEngine.Object target) where T : Tween { t.target = target; return t; }
 		public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
 	}
 
@@ -43,6 +44,13 @@ namespace DG.Tweening
 		static bool hooked;
 
 		public static void Init() { Hook(); }
+
+		// Stops the running tweens of that target, with no OnComplete.
+		public static void Kill(UnityEngine.Object target)
+		{
+			foreach (Tween t in running)
+				if (ReferenceEquals(t.target, target)) t.killed = true;
+		}
 
 		static void Hook()
 		{

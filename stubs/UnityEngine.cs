@@ -166,6 +166,12 @@ namespace UnityEngine
 			Driver.invokes.Add(new Driver.Invocation { owner = this, method = methodName, due = Time.time + time });
 		}
 
+		public void StopAllCoroutines()
+		{
+			foreach (Coroutine co in Driver.coroutines)
+				if (co.owner == (object)this) co.done = true;
+		}
+
 		public void CancelInvoke(string methodName) { Driver.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName); }
 	}
 

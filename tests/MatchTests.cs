@@ -151,6 +151,12 @@ public class MatchTests : IDisposable
 		Assert.Null(Play.Find("PauseMenu"));
 		SkipTutorial();
 
+		// Closed within its fade-in, the mini menu stays unclickable.
+		Driver.Click("menuButton");
+		Driver.Click("menuButton");
+		Driver.Run(0.5f);
+		Assert.False(Play.Find("soundImlec").GetComponent<Collider2D>().enabled);
+
 		Driver.Click("menuButton");
 		Driver.Run(0.4f);
 		Driver.Drag("soundImlec", -0.831f, 0f);

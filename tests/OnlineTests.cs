@@ -147,6 +147,19 @@ public class OnlineTests : IDisposable
 		MenuLobbyManager.Instance.CmdSendReadyFlag();
 		Driver.Run(1.5f);
 		Assert.Equal("GameScene", Driver.ActiveScene);
+
+		// A client that joins late in the search and sends no flag: the search's give-up time
+		// passes while the match starts.
+		play.Start();
+		PlayerPrefs.SetInt("FirstGame", 1);
+		Driver.Click("playAsGuestButton");
+		Driver.Run(0.6f);
+		Driver.Click("arena1");
+		Driver.Run(15.3f);
+		OppenentFinder.Instance.isClientJoined = true;
+		MenuLobbyManager.Instance.RpcClientJoined();
+		Driver.Run(12f);
+		Assert.Equal("GameScene", Driver.ActiveScene);
 	}
 
 	[Fact]
