@@ -406,8 +406,9 @@ public class UIControllerAI : MonoBehaviour
             chatBalloonAI.color = ar2;
 
             chatBalloonAI.gameObject.SetActive(true);
-            DOTween.ToAlpha(() => chatBalloonAI.color, x => chatBalloonAI.color = x, 0, .5f).SetDelay(2f);
-            DOTween.ToAlpha(() => chatBalloonAIText.color, x => chatBalloonAIText.color = x, 0, .5f).SetDelay(2f).
+            DOTween.Kill(chatBalloonAI);
+            DOTween.ToAlpha(() => chatBalloonAI.color, x => chatBalloonAI.color = x, 0, .5f).SetDelay(2f).SetTarget(chatBalloonAI);
+            DOTween.ToAlpha(() => chatBalloonAIText.color, x => chatBalloonAIText.color = x, 0, .5f).SetDelay(2f).SetTarget(chatBalloonAI).
                OnComplete(() =>
                {
                    chatBalloonAI.gameObject.SetActive(false);
