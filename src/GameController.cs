@@ -154,7 +154,7 @@ public class GameController : MonoBehaviour
 		{
 			movingList.Add(playa);
 		}
-		playa.moveMothafcka(new Vector2(forceX, forceY));
+		playa.Shoot(new Vector2(forceX, forceY));
 	}
 
 	/// <summary>
@@ -235,7 +235,7 @@ public class GameController : MonoBehaviour
 		{
 			foreach (Playa playa in teams[i].GetComponentsInChildren<Playa>())
 			{
-				playa.Sikeyl(i == teamNo ? 1f : SHRUNK_SCALE);
+				playa.SetScale(i == teamNo ? 1f : SHRUNK_SCALE);
 			}
 		}
 	}

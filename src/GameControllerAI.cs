@@ -138,7 +138,7 @@ public class GameControllerAI : MonoBehaviour
 		}
 		else
 		{
-			playa.MoveMothafcka(force);
+			playa.Shoot(force);
 		}
 	}
 
@@ -220,7 +220,7 @@ public class GameControllerAI : MonoBehaviour
 		{
 			foreach (PlayaAI playa in teams[i].GetComponentsInChildren<PlayaAI>())
 			{
-				playa.Sikeyl(i == teamNo ? 1f : SHRUNK_SCALE);
+				playa.SetScale(i == teamNo ? 1f : SHRUNK_SCALE);
 			}
 		}
 	}

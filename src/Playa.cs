@@ -130,7 +130,7 @@ public class Playa : MonoBehaviour {
     /// Force is capped at 1800 and keeps its direction, so (3000, 0) becomes (1800, 0). The fixed
     /// torque gives every shot the same spin.
     /// </summary>
-    public void moveMothafcka(Vector2 force) {
+    public void Shoot(Vector2 force) {
         if (force.magnitude > 1800) {
             force = force.normalized * 1800;
         }
@@ -226,7 +226,7 @@ public class Playa : MonoBehaviour {
     /// A new scale tween kills the running one, so repeated power-ups do not stack. Any scale other
     /// than exactly 1 uses the small layout for the marker and glow.
     /// </summary>
-    public void Sikeyl(float scale) {
+    public void SetScale(float scale) {
         if (kuculme != null) {
             kuculme.Kill();
         }
@@ -254,20 +254,20 @@ public class Playa : MonoBehaviour {
     /// </summary>
     public int CalculateAIScore() {
 
-        int bestScore = -1; float forceYo = 0; Vector2 directionYo = Vector2.zero;
+        int bestScore = -1; float bestForceAmount = 0; Vector2 bestDirection = Vector2.zero;
 
         foreach (Transform child in AIColliders) {
             float force;
             int score = child.GetComponent<SmartCollider>().PuanHesabi(out force);
             if (score > bestScore) {
                 bestScore = score;
-                directionYo = (child.position - transform.position).normalized;
-                forceYo = force;
+                bestDirection = (child.position - transform.position).normalized;
+                bestForceAmount = force;
             }  else if (score == bestScore) {
                 if (Random.Range(0, 2) == 0) {
                     bestScore = score;
-                    directionYo = (child.position - transform.position).normalized;
-                    forceYo = force;
+                    bestDirection = (child.position - transform.position).normalized;
+                    bestForceAmount = force;
                 }
             }
             // Colliders are turned off after scoring, so they do not touch anything during the
@@ -277,13 +277,13 @@ public class Playa : MonoBehaviour {
 
         // Up to ±0.1 jitter per axis makes the aim imperfect, and the vector is left unnormalised,
         // so force changes slightly too.
-        directionYo = new Vector2((directionYo.x + Random.Range(-0.1f, 0.1f)), (directionYo.y + Random.Range(-0.1f, 0.1f)));
-        bestForce = directionYo * forceYo;
+        bestDirection = new Vector2((bestDirection.x + Random.Range(-0.1f, 0.1f)), (bestDirection.y + Random.Range(-0.1f, 0.1f)));
+        bestForce = bestDirection * bestForceAmount;
 
         return bestScore;
     }
     public void AIShoot() {
-        moveMothafcka(bestForce);
+        Shoot(bestForce);
     }
     private void PlayWallHitParticle(Collision2D duvar) {
         GameObject particle = wallHitParticles.GetChild(particleIndex).gameObject;        

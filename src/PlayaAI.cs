@@ -111,7 +111,7 @@ public class PlayaAI : MonoBehaviour {
     /// <summary>
     /// Same 1800 force cap and fixed spin as the networked puck.
     /// </summary>
-    public void MoveMothafcka(Vector2 force) {
+    public void Shoot(Vector2 force) {
         if (force.magnitude > 1800) {
             force = force.normalized * 1800;
         }
@@ -186,7 +186,7 @@ public class PlayaAI : MonoBehaviour {
     /// Killing the running tween stops power-up scale changes from stacking. Only exactly 1 counts
     /// as full size.
     /// </summary>
-    public void Sikeyl(float scale) {
+    public void SetScale(float scale) {
         if (kuculme != null) {
             kuculme.Kill();
         }
@@ -213,33 +213,33 @@ public class PlayaAI : MonoBehaviour {
     /// </summary>
     public int CalculateAIScore() {
 
-        int bestScore = -1; float forceYo = 0; Vector2 directionYo = Vector2.zero;
+        int bestScore = -1; float bestForceAmount = 0; Vector2 bestDirection = Vector2.zero;
 
         foreach (Transform child in AIColliders) {
             float force;
             int score = child.GetComponent<SmartColliderAI>().PuanHesabi(out force);
             if (score > bestScore) {
                 bestScore = score;
-                directionYo = (child.position - transform.position).normalized;
-                forceYo = force;
+                bestDirection = (child.position - transform.position).normalized;
+                bestForceAmount = force;
             } else if (score == bestScore) {
                 if (Random.Range(0, 2) == 0) {
                     bestScore = score;
-                    directionYo = (child.position - transform.position).normalized;
-                    forceYo = force;
+                    bestDirection = (child.position - transform.position).normalized;
+                    bestForceAmount = force;
                 }
             }
             child.gameObject.SetActive(false);
         }
 
         // Random aim error of up to ±0.1 per axis.
-        directionYo = new Vector2((directionYo.x + Random.Range(-0.1f, 0.1f)), (directionYo.y + Random.Range(-0.1f, 0.1f)));
-        bestForce = directionYo * forceYo;
+        bestDirection = new Vector2((bestDirection.x + Random.Range(-0.1f, 0.1f)), (bestDirection.y + Random.Range(-0.1f, 0.1f)));
+        bestForce = bestDirection * bestForceAmount;
 
         return bestScore;
     }
     public void AIShoot() {
-        MoveMothafcka(bestForce);
+        Shoot(bestForce);
     }
     private void PlayWallHitParticle(Collision2D duvar) {
         GameObject particle = wallHitParticles.GetChild(particleIndex).gameObject;
