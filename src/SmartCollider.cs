@@ -5,7 +5,7 @@ using UnityEngine;
 /// the player's shot choice.
 /// </summary>
 public class SmartCollider : MonoBehaviour {
-    Transform powerUp,engel,enema;
+    Transform powerUp,engel,enemyPuck;
     Kale kale1, kale2;
     public Playa player;
     /// <summary>
@@ -32,7 +32,7 @@ public class SmartCollider : MonoBehaviour {
         engel = null;
         kale1 = null;
         kale2 = null;
-        enema = null;
+        enemyPuck = null;
         gridCount[0] = 0;
         gridCount[1] = 0;
         gridCount[2] = 0;
@@ -65,7 +65,7 @@ public class SmartCollider : MonoBehaviour {
             else
                 kale2 = other.GetComponent<Kale>();
         } else if (other.tag == "Team" + Mathf.Abs(player.teamNo - 1))
-            enema = other.transform;
+            enemyPuck = other.transform;
     }
 
     /// <summary>
@@ -75,10 +75,10 @@ public class SmartCollider : MonoBehaviour {
     public int PuanHesabi(out float forceMult)
     {
         int puan = 0;
-        bool israndom = false;
+        bool isRandom = false;
 
         //Insan vurmaya degen Bir sey varsa ve insan vurabiliyosa direk kaleyi ezmesi lazim
-        if (IsKaleCloser(kale1, engel) && IsKaleCloser(kale1, powerUp) && IsKaleCloser(kale1, enema))// kale engele powerUp a kameradanDaha yakin mi
+        if (IsKaleCloser(kale1, engel) && IsKaleCloser(kale1, powerUp) && IsKaleCloser(kale1, enemyPuck))// kale engele powerUp a kameradanDaha yakin mi
         {
             // IsKaleCloser returns false when kale1 is null, so this branch is only taken with
             // kale1 set and never reads a null closer.
@@ -91,10 +91,10 @@ public class SmartCollider : MonoBehaviour {
             // 1400.
             forceMult = ((closer.transform.position - player.transform.position).magnitude + Random.Range(9, 18)) * 100f;
         }        //Insan karsi takimi vurabiliyorsa ona cok puan verilmeli
-        else if (IsCloser(player.transform, enema, engel) && IsCloser(player.transform, enema, powerUp))
+        else if (IsCloser(player.transform, enemyPuck, engel) && IsCloser(player.transform, enemyPuck, powerUp))
         {
             puan += 2;
-            forceMult = ((enema.position - player.transform.position).magnitude + Random.Range(3, 6)) * 100f;
+            forceMult = ((enemyPuck.position - player.transform.position).magnitude + Random.Range(3, 6)) * 100f;
         }        //Insan uretme imkanini kaciriyorsa o da puan eksiltmeli
         else if (IsCloser(player.transform, powerUp, engel))
         {
@@ -157,16 +157,16 @@ public class SmartCollider : MonoBehaviour {
         }
         else//Hicbirsey yoksa random puan ver
         {
-            israndom = true;
+            isRandom = true;
             forceMult = Random.Range(9, 18) * 100f;
         }
 
         //Gridlerin durumu iyi olsun diye
         float percentage = 0;
         if (gridCount[0] + gridCount[1] + gridCount[2] != 0)
-            percentage = 1 - (((float)(gridCount[player.teamNo] + gridCount[2]) / (float)(gridCount[0] + gridCount[1] + gridCount[2])));//% kac doger
+            percentage = 1 - (((float)(gridCount[player.teamNo] + gridCount[2]) / (gridCount[0] + gridCount[1] + gridCount[2])));//% kac doger
 
-        if (!israndom)
+        if (!isRandom)
         {
             if (percentage == 1)
                 puan += 9;

@@ -5,7 +5,7 @@ using UnityEngine;
 /// should be copied to the other.
 /// </summary>
 public class SmartColliderAI : MonoBehaviour {
-    Transform powerUp, engel, enema;
+    Transform powerUp, engel, enemyPuck;
     KaleAI kale1, kale2;
     public PlayaAI player;
     int[] gridCount = { 0, 0, 0 };
@@ -27,7 +27,7 @@ public class SmartColliderAI : MonoBehaviour {
         engel = null;
         kale1 = null;
         kale2 = null;
-        enema = null;
+        enemyPuck = null;
 
         gridCount[0] = 0;
         gridCount[1] = 0;
@@ -65,7 +65,7 @@ public class SmartColliderAI : MonoBehaviour {
 
         }
         else if (other.tag == "Team" + Mathf.Abs(player.teamNo - 1))
-            enema = other.transform;
+            enemyPuck = other.transform;
     }
 
     /// <summary>
@@ -75,10 +75,10 @@ public class SmartColliderAI : MonoBehaviour {
     public int PuanHesabi(out float forceMult)
     {
         int puan = 0;
-        bool israndom = false;
+        bool isRandom = false;
 
         //Insan vurmaya degen Bir sey varsa ve insan vurabiliyosa direk kaleyi ezmesi lazim
-        if (IsKaleCloser(kale1,engel) && IsKaleCloser(kale1, powerUp) && IsKaleCloser(kale1,enema))// kale engele powerUp a kameradanDaha yakin mi
+        if (IsKaleCloser(kale1,engel) && IsKaleCloser(kale1, powerUp) && IsKaleCloser(kale1,enemyPuck))// kale engele powerUp a kameradanDaha yakin mi
         {
             // Only reached with kale1 set, so closer is never null.
             KaleAI closer = IsKaleCloser(kale1, kale2) ? kale1 : kale2;
@@ -89,10 +89,10 @@ public class SmartColliderAI : MonoBehaviour {
             // Strength is distance plus 9 to 17, times 100, for example 4 plus 10 gives 1400.
             forceMult = ((closer.transform.position - player.transform.position).magnitude + Random.Range(9, 18)) * 100f;
         }        //Insan karsi takimi vurabiliyorsa ona cok puan verilmeli
-        else if (IsCloser(player.transform,enema, engel) && IsCloser(player.transform,enema, powerUp))
+        else if (IsCloser(player.transform,enemyPuck, engel) && IsCloser(player.transform,enemyPuck, powerUp))
         {
             puan += 2;
-            forceMult = ((enema.position - player.transform.position).magnitude + Random.Range(3, 6)) * 100f;
+            forceMult = ((enemyPuck.position - player.transform.position).magnitude + Random.Range(3, 6)) * 100f;
         }        //Insan uretme imkanini kaciriyorsa o da puan eksiltmeli
         else if (IsCloser(player.transform, powerUp, engel))
         {            
@@ -151,16 +151,16 @@ public class SmartColliderAI : MonoBehaviour {
         }
         else//Hicbirsey yoksa random puan ver
         {
-            israndom = true;
+            isRandom = true;
             forceMult = Random.Range(9, 18) * 100f;
         }
 
         //Gridlerin durumu iyi olsun diye
         float percentage = 0;
         if (gridCount[0] + gridCount[1] + gridCount[2] != 0)
-            percentage = 1 - (((float)(gridCount[player.teamNo] + gridCount[2]) / (float)(gridCount[0] + gridCount[1] + gridCount[2])));//% kac doger
+            percentage = 1 - (((float)(gridCount[player.teamNo] + gridCount[2]) / (gridCount[0] + gridCount[1] + gridCount[2])));//% kac doger
 
-        if (!israndom)
+        if (!isRandom)
         {
             if (percentage == 1)
                 puan += 9;
