@@ -60,7 +60,7 @@ public class InGameInputManager : MonoBehaviour
 
 	public void CmdShowOpponentChat(string text)
 	{
-		UIController.Instance.ShowOppoenthatBalloon(text);
+		UIController.Instance.ShowOpponentChatBalloon(text);
 	}
 
 	public void CallRpcShowOpponentChat(string text)
@@ -73,7 +73,7 @@ public class InGameInputManager : MonoBehaviour
 	{
 		if (!isServer)
 		{
-			UIController.Instance.ShowOppoenthatBalloon(text);
+			UIController.Instance.ShowOpponentChatBalloon(text);
 		}
 	}
 }

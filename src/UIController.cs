@@ -10,8 +10,7 @@ using UnityEngine.SceneManagement;
 public class UIController : MonoBehaviour
 {
 	/// <summary>
-	/// Slider track ends in world X; the span is 1.662, matching the multiplier in
-	/// InitializeSounds.
+	/// Slider track ends in world X; the span is 1.662.
 	/// </summary>
 	const float SOUND_IMLEC_MAX_X = -5.258f;
 	const float SOUND_IMLEC_MIN_X = -6.92f;
@@ -210,8 +209,7 @@ public class UIController : MonoBehaviour
 				{
 					SoundManager.Instance.PlaySound(Sound.Button);
 					// The question index is the chat button's parent position among its siblings.
-					int soruIndex = rayHit.transform.parent.GetSiblingIndex();
-					questionIndex = soruIndex;
+					questionIndex = rayHit.transform.parent.GetSiblingIndex();
 					Debug.LogError(questionIndex);
 					ShowChatBalloon(rayHit.transform.GetChild(1).GetComponent<tk2dTextMesh>().text);
 					
@@ -267,21 +265,21 @@ public class UIController : MonoBehaviour
 		Transform imlec = soundImlec;
 		tk2dSprite bar = soundBar;
 
-		Vector3 v = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+		Vector3 touchPoint = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 		float percentage = 1.0f;
-		if (v.x <= imlecMaxX && v.x >= imlecMinX)
+		if (touchPoint.x <= imlecMaxX && touchPoint.x >= imlecMinX)
 		{
-			imlec.position = new Vector3(v.x, imlec.position.y, imlec.position.z);
-			percentage = (v.x - imlecMinX) / (imlecMaxX - imlecMinX);
+			imlec.position = new Vector3(touchPoint.x, imlec.position.y, imlec.position.z);
+			percentage = (touchPoint.x - imlecMinX) / (imlecMaxX - imlecMinX);
 			bar.scale = new Vector3(percentage, 1f, 1f);
 		}
-		else if (v.x > imlecMaxX)
+		else if (touchPoint.x > imlecMaxX)
 		{
 			imlec.position = new Vector3(imlecMaxX, imlec.position.y, imlec.position.z);
 			percentage = 1.0f;
 			bar.scale = new Vector3(percentage, 1f, 1f);
 		}
-		else if (v.x < imlecMinX)
+		else if (touchPoint.x < imlecMinX)
 		{
 			imlec.position = new Vector3(imlecMinX, imlec.position.y, imlec.position.z);
 			percentage = 0f;
@@ -299,7 +297,7 @@ public class UIController : MonoBehaviour
 	{
 		float percentage = PlayerPrefs.GetFloat("Sound", 1.0f);
 		// Inverse of SetSoundBar: 0.5 places the handle at -6.92 + 0.831 = -6.089.
-		float xCorPos = percentage * 1.6620002f + SOUND_IMLEC_MIN_X;
+		float xCorPos = percentage * (SOUND_IMLEC_MAX_X - SOUND_IMLEC_MIN_X) + SOUND_IMLEC_MIN_X;
 		soundImlec.position = new Vector3(xCorPos, soundImlec.position.y, soundImlec.position.z);
 		soundBar.scale = new Vector3(percentage, 1f, 1f);
 		SoundManager.Instance.SetSoundVolume(percentage);
@@ -313,10 +311,10 @@ public class UIController : MonoBehaviour
 	private void EkraniDuzenle()
 	{
 		// Uses the display resolution, not the window size.
-		float tel = (float)Screen.currentResolution.width / (float)Screen.currentResolution.height;
-		if(tel <= 1.55f)
+		float ratio = (float)Screen.currentResolution.width / (float)Screen.currentResolution.height;
+		if(ratio <= 1.55f)
 		{
-			if(tel <= 1.4f)
+			if(ratio <= 1.4f)
 			{
 				background.scale = new Vector3(1f, 1.35f, 1f);
 			}
@@ -327,13 +325,13 @@ public class UIController : MonoBehaviour
 			topUI.position = new Vector3(topUI.position.x, 5.34f, topUI.position.z);
 			gc.plusTenTexts.position = new Vector3(gc.plusTenTexts.position.x, 1.8f, GameController.Instance.plusTenTexts.position.z);
 		}
-		else if(tel <= 1.6f)
+		else if(ratio <= 1.6f)
 		{
 			background.scale = new Vector3(1f, 1.12f, 1f);
 			topUI.position = new Vector3(topUI.position.x, 5.14f, topUI.position.z);
 			gc.plusTenTexts.position = new Vector3(gc.plusTenTexts.position.x, 1.6f, gc.plusTenTexts.position.z);
 		}
-		else if(tel <= 1.7f)
+		else if(ratio <= 1.7f)
 		{
 			background.scale = new Vector3(1f, 1.1f, 1f);
 			topUI.position = new Vector3(topUI.position.x, 5.03f, topUI.position.z);
@@ -363,12 +361,12 @@ public class UIController : MonoBehaviour
 	private void ShowChatBalloon(string text)
 	{
 		chatBalloonPlayerText.text = text;
-		Color col = chatBalloonPlayerText.color;
-		col.a = 1;
-		chatBalloonPlayerText.color = col;
-		Color col2 = chatBalloonPlayer.color;
-		col2.a = 1;
-		chatBalloonPlayer.color = col2;
+		Color textColor = chatBalloonPlayerText.color;
+		textColor.a = 1;
+		chatBalloonPlayerText.color = textColor;
+		Color balloonColor = chatBalloonPlayer.color;
+		balloonColor.a = 1;
+		chatBalloonPlayer.color = balloonColor;
 		chatBalloonPlayer.gameObject.SetActive(true);
 		// The last message's fades stop, so they neither fade nor hide this one.
 		DOTween.Kill(chatBalloonPlayer);
@@ -385,15 +383,15 @@ public class UIController : MonoBehaviour
 		}
 	}
 
-	public void ShowOppoenthatBalloon(string text)
+	public void ShowOpponentChatBalloon(string text)
 	{
 		chatBalloonAIText.text = text;
-		Color col = chatBalloonAIText.color;
-		col.a = 1;
-		chatBalloonAIText.color = col;
-		Color col2 = chatBalloonAI.color;
-		col2.a = 1;
-		chatBalloonAI.color = col2;
+		Color textColor = chatBalloonAIText.color;
+		textColor.a = 1;
+		chatBalloonAIText.color = textColor;
+		Color balloonColor = chatBalloonAI.color;
+		balloonColor.a = 1;
+		chatBalloonAI.color = balloonColor;
 		chatBalloonAI.gameObject.SetActive(true);
 		DOTween.Kill(chatBalloonAI);
 		DOTween.ToAlpha(()=>chatBalloonAI.color,x=>chatBalloonAI.color= x,0,0.5f).SetDelay(2f).SetTarget(chatBalloonAI);
