@@ -36,7 +36,7 @@ public class UIControllerAI : MonoBehaviour
 
     public MiniMenu miniMenu;
 
-    bool STFU;
+    bool isAIMuted;
 
     bool chatMenuOpen;
     public tk2dSprite chatBalloonPlayer, chatBalloonAI;
@@ -252,38 +252,38 @@ public class UIControllerAI : MonoBehaviour
         var imlec = this.soundImlec;
         var bar = this.soundBar;
 
-        var wp = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        var touchPoint = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
-        float pw = 1f;
+        float percentage = 1f;
 
-        if(wp.x <= maxX && wp.x >= minX)
+        if(touchPoint.x <= maxX && touchPoint.x >= minX)
         {
-            imlec.position = new Vector3(wp.x, imlec.position.y, imlec.position.z);
+            imlec.position = new Vector3(touchPoint.x, imlec.position.y, imlec.position.z);
 
-            pw = (wp.x - minX) / (maxX - minX);
+            percentage = (touchPoint.x - minX) / (maxX - minX);
 
-            bar.scale = new Vector3(pw, 1f, 1f);
+            bar.scale = new Vector3(percentage, 1f, 1f);
         }
-        else if(wp.x > maxX)
+        else if(touchPoint.x > maxX)
         {
             imlec.position = new Vector3(maxX, imlec.position.y, imlec.position.z);
-            pw = 1f;
-            bar.scale = new Vector3(pw, 1, 1);
+            percentage = 1f;
+            bar.scale = new Vector3(percentage, 1, 1);
         }
-        else if(wp.x < minX)
+        else if(touchPoint.x < minX)
         {
             imlec.position = new Vector3(minX, imlec.position.y, imlec.position.z);
-            pw = 0f;
-            bar.scale = new Vector3(pw, 1, 1);
+            percentage = 0f;
+            bar.scale = new Vector3(percentage, 1, 1);
         }
 
         // Rounded to two decimals before storing; sound and music always share one value.
-        pw = (float)System.Math.Round(pw, 2);
+        percentage = (float)System.Math.Round(percentage, 2);
 
-        SoundManager.Instance.SetSoundVolume(pw);
-        SoundManager.Instance.SetMusicVolume(pw);
-        PlayerPrefs.SetFloat("Music", pw);
-        PlayerPrefs.SetFloat("Sound", pw);
+        SoundManager.Instance.SetSoundVolume(percentage);
+        SoundManager.Instance.SetMusicVolume(percentage);
+        PlayerPrefs.SetFloat("Music", percentage);
+        PlayerPrefs.SetFloat("Sound", percentage);
         
     }
 
@@ -373,13 +373,13 @@ public class UIControllerAI : MonoBehaviour
         {
             chatBalloonPlayerText.text = text;
 
-            var ar = chatBalloonPlayerText.color;
-            ar.a = 1;
-            chatBalloonPlayerText.color = ar;
+            var textColor = chatBalloonPlayerText.color;
+            textColor.a = 1;
+            chatBalloonPlayerText.color = textColor;
 
-            var ar2 = chatBalloonPlayer.color;
-            ar2.a = 1;
-            chatBalloonPlayer.color = ar2;
+            var balloonColor = chatBalloonPlayer.color;
+            balloonColor.a = 1;
+            chatBalloonPlayer.color = balloonColor;
 
             chatBalloonPlayer.gameObject.SetActive(true);
             // The balloon's fade has no callback; the text fade's OnComplete hides the object for
@@ -393,17 +393,17 @@ public class UIControllerAI : MonoBehaviour
                     AITalk(true);
                 });
         }
-        else if(!STFU)
+        else if(!isAIMuted)
         {
             chatBalloonAIText.text = text;
 
-            var ar = chatBalloonAIText.color;
-            ar.a = 1;
-            chatBalloonAIText.color = ar;
+            var textColor = chatBalloonAIText.color;
+            textColor.a = 1;
+            chatBalloonAIText.color = textColor;
 
-            var ar2 = chatBalloonAI.color;
-            ar2.a = 1;
-            chatBalloonAI.color = ar2;
+            var balloonColor = chatBalloonAI.color;
+            balloonColor.a = 1;
+            chatBalloonAI.color = balloonColor;
 
             chatBalloonAI.gameObject.SetActive(true);
             DOTween.Kill(chatBalloonAI);
@@ -418,11 +418,12 @@ public class UIControllerAI : MonoBehaviour
 
     /// <summary>
     /// Reads the canned phrases from the chat menu children (child 0, child 1 text), so the answer
-    /// table below follows their order. Computer replies are muted entirely while STFU is set.
+    /// table below follows their order. Computer replies are muted entirely while isAIMuted is
+    /// set.
     /// </summary>
     void AITalk(bool answering)
     {
-        if (STFU) return;
+        if (isAIMuted) return;
 
         Transform t = chatMenu.transform;
 
