@@ -35,7 +35,7 @@ public class OppenentFinder : MonoBehaviour {
 	public Renderer player2BackRenderer;
 
 	float waitTimer = 0.5f;
-	float oppenentPicCangeTime = 0.075f;
+	float oppenentPicChangeTime = 0.075f;
 	float onlineWaitTimer;
 	float maxWaitTimer;
 	float replayWaitTimer;
@@ -70,7 +70,7 @@ public class OppenentFinder : MonoBehaviour {
 	public bool isOnlineGame;
 	public bool isJoiningToALobby;
 	public bool isClientJoined;
-	bool flag;
+	bool isLastPicShown;
 	bool flag2;
 	bool isDraw;
 	bool isReplaying;
@@ -194,8 +194,7 @@ public class OppenentFinder : MonoBehaviour {
 			replayWaitTimer -= Time.deltaTime;
 			if (replayWaitTimer <= 0f) {
 				// Range(0, 3) gives 0, 1 or 2, so the computer opponent rejects 2 times in 3.
-				int a = Random.Range (0, 3);
-				if (a < 2) {
+				if (Random.Range (0, 3) < 2) {
 					emoteText.text = "No Thanks !";
 					willReplay = false;
 					replayText.color = Color.red;
@@ -253,14 +252,14 @@ public class OppenentFinder : MonoBehaviour {
 		}
 
 		// opponentFindTimer and tempFindTimer use 0 to mean "not set". The search lasts 15 s, and
-		// the picture changes each time the timer drops another oppenentPicCangeTime (0.075 s)
+		// the picture changes each time the timer drops another oppenentPicChangeTime (0.075 s)
 		// below its last mark.
 		if (isFindingOppenent) {
 			if (opponentFindTimer == 0f) {
 				opponentFindTimer = 15f;
 			}
 			if (tempFindTimer == 0f) {
-				tempFindTimer = opponentFindTimer - oppenentPicCangeTime;
+				tempFindTimer = opponentFindTimer - oppenentPicChangeTime;
 			}
 			opponentFindTimer -= Time.deltaTime;
 			if (opponentFindTimer <= 0f) {
@@ -314,8 +313,8 @@ public class OppenentFinder : MonoBehaviour {
 				}
 			} else {
 				// getLastPic sets opponentFindTimer to 0.75 s, so this final change runs once,
-				// about 0.65 s later, guarded by flag.
-				if (opponentFindTimer <= 0.1f && !flag) {
+				// about 0.65 s later, guarded by isLastPicShown.
+				if (opponentFindTimer <= 0.1f && !isLastPicShown) {
 					if (!isOnlineGame) {
 						if (Random.Range (0, 10) > 4) {
 							if (currentPic != null) {
@@ -348,7 +347,7 @@ public class OppenentFinder : MonoBehaviour {
 						defaultPic.SetActive (true);
 					}
 					SoundManager.Instance.PlaySound (Sound.ChangePic);
-					flag = true;
+					isLastPicShown = true;
 				}
 			}
 		}
@@ -389,15 +388,15 @@ public class OppenentFinder : MonoBehaviour {
 	{
 		Sprite[] sprites = Resources.LoadAll<Sprite> ("OppenentPics");
 		for (int i = 0; i < sprites.Length; i++) {
-			GameObject gameObject = new GameObject ();
-			gameObject.name = sprites[i].name;
-			gameObject.AddComponent <SpriteRenderer> ();
-			gameObject.GetComponent<SpriteRenderer> ().sprite = sprites [i];
-			gameObject.transform.parent = oppenentPicList;
-			gameObject.transform.localPosition = new Vector2 (42.3f, -0.55f);
-			gameObject.GetComponent<SpriteRenderer> ().sortingOrder = 3;
-			gameObject.gameObject.SetActive (false);
-			picList.Add (gameObject);
+			GameObject pic = new GameObject ();
+			pic.name = sprites[i].name;
+			pic.AddComponent <SpriteRenderer> ();
+			pic.GetComponent<SpriteRenderer> ().sprite = sprites [i];
+			pic.transform.parent = oppenentPicList;
+			pic.transform.localPosition = new Vector2 (42.3f, -0.55f);
+			pic.GetComponent<SpriteRenderer> ().sortingOrder = 3;
+			pic.SetActive (false);
+			picList.Add (pic);
 		}
 	}
 
@@ -711,8 +710,7 @@ public class OppenentFinder : MonoBehaviour {
 		// A computer opponent with a picture re-shows that picture. Otherwise all pictures are
 		// hidden, and the default is shown only when there is no sprite.
 		if (VariableKeeper.Instance.aiPicId != -1 && VariableKeeper.Instance.isAiGame) {
-			int a = VariableKeeper.Instance.aiPicId;
-			picList [a].SetActive (true);
+			picList [VariableKeeper.Instance.aiPicId].SetActive (true);
 		} else {
 			for (int i = 0; i < picList.Count; i++) {
 				if (picList [i].activeSelf) {
