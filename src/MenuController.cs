@@ -774,25 +774,25 @@ public class MenuController : MonoBehaviour
 		float MAX_X;
 		float MIN_X;
 		Transform imlec;
-		tk2dSprite scaller;
+		tk2dSprite bar;
 
 		if (barName == "Sound")
 		{
 			MAX_X = SOUND_IMLEC_MAX_X;
 			MIN_X = SOUND_IMLEC_MIN_X;
 			imlec = soundImlec;
-			scaller = soundBar;
+			bar = soundBar;
 		}
 		else
 		{
 			MAX_X = MUSIC_IMLEC_MAX_X;
 			MIN_X = MUSIC_IMLEC_MIN_X;
 			imlec = musicImlec;
-			scaller = musicBar;
+			bar = musicBar;
 		}
 
 		Vector3 touchPoint = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-		float cofficient = 1;
+		float coefficient = 1;
 
 		if (touchPoint.x <= MAX_X && touchPoint.x >= MIN_X)
 		{
@@ -800,40 +800,40 @@ public class MenuController : MonoBehaviour
 
 			// Maps the touch x linearly onto 0..1 across the track. For sound (3.6 to 5.3, width
 			// 1.7), x = 4.45 gives 0.85 / 1.7 = 0.5.
-			cofficient = ((touchPoint.x - MIN_X) / (MAX_X - MIN_X));
-			scaller.scale = new Vector3(cofficient, 1, 1);
+			coefficient = ((touchPoint.x - MIN_X) / (MAX_X - MIN_X));
+			bar.scale = new Vector3(coefficient, 1, 1);
 		}
 		else if (touchPoint.x > MAX_X)
 		{
 			imlec.position = new Vector3(MAX_X, imlec.position.y, imlec.position.z);
 
-			cofficient = 1f;
-			scaller.scale = new Vector3(cofficient, 1, 1);
+			coefficient = 1f;
+			bar.scale = new Vector3(coefficient, 1, 1);
 		}
 		else if (touchPoint.x < MIN_X)
 		{
 			imlec.position = new Vector3(MIN_X, imlec.position.y, imlec.position.z);
 
-			cofficient = 0f;
-			scaller.scale = new Vector3(cofficient, 1, 1);
+			coefficient = 0f;
+			bar.scale = new Vector3(coefficient, 1, 1);
 		}
 
 		// Rounded to two decimals before it reaches SoundManager and PlayerPrefs, so 0.4978 is
 		// stored as 0.5.
-		cofficient = (float)System.Math.Round((double)cofficient, 2);
+		coefficient = (float)System.Math.Round(coefficient, 2);
 
 		if (barName == "Sound")
 		{
-			SoundManager.Instance.SetSoundVolume(cofficient);
+			SoundManager.Instance.SetSoundVolume(coefficient);
 		}
 		else
 		{
-			SoundManager.Instance.SetMusicVolume(cofficient);
+			SoundManager.Instance.SetMusicVolume(coefficient);
 		}
 
 		// The PlayerPrefs key is the bar name itself ("Sound" or "Music"), and InitializeSounds
 		// reads these same keys back; renaming either string loses saved volumes.
-		PlayerPrefs.SetFloat(barName, cofficient);
+		PlayerPrefs.SetFloat(barName, coefficient);
 	}
 
 	private void InitializeSounds()
