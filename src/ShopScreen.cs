@@ -23,7 +23,7 @@ public class ShopScreen : MonoBehaviour
     /// Start position for the icon list, restored each time the icons screen opens so it always
     /// shows from the same scroll offset.
     /// </summary>
-    Vector3 iconsInıtıalPos = new Vector3(2000, 0, 0);
+    Vector3 iconsInitialPos = new Vector3(2000, 0, 0);
     GameObject currentScene;
     /// <summary>
     /// popUpOpen blocks every item click while the confirm popup is shown; openingCoinsScene makes
@@ -67,7 +67,7 @@ public class ShopScreen : MonoBehaviour
     public void getIconsScene()
     {
         // Resets the scroll before the list becomes visible so the player never sees it jump.
-        iconList.transform.localPosition = iconsInıtıalPos;
+        iconList.transform.localPosition = iconsInitialPos;
         currentScene.SetActive(false);
         iconsScene.SetActive(true);
         currentScene = iconsScene;
