@@ -27,7 +27,7 @@ public class SubMenu : MonoBehaviour
 	private bool closed;
 	private bool opened;
 	bool isStartingOnlineGame = false;
-	bool isBegginningToGame = false;
+	bool isBeginningToGame = false;
 
 	
 	/// <summary>
@@ -73,11 +73,11 @@ public class SubMenu : MonoBehaviour
 					sprite.GetComponent<FadingMenuItem>().FadeIn();
 				}
 			}
-			foreach (tk2dTextMesh sprite in textMeshesToMessWith)
+			foreach (tk2dTextMesh textMesh in textMeshesToMessWith)
 			{
-				if (sprite.gameObject.activeSelf)
+				if (textMesh.gameObject.activeSelf)
 				{
-					sprite.GetComponent<FadingMenuItem>().FadeIn();
+					textMesh.GetComponent<FadingMenuItem>().FadeIn();
 				}
 			}
 			opened = true;
@@ -152,11 +152,11 @@ public class SubMenu : MonoBehaviour
 		if (VariableKeeper.Instance.isServer && isStartingOnlineGame)
 		{
 			//Karşı taraf hazır
-			if (VariableKeeper.Instance.isClientReady || isBegginningToGame)
+			if (VariableKeeper.Instance.isClientReady || isBeginningToGame)
 			{
 				isStartingOnlineGame = false;
 				VariableKeeper.Instance.isClientReady = false;
-				isBegginningToGame = false;
+				isBeginningToGame = false;
 				GameFinder.Instance.getGameScene();
 			}
 		}
@@ -166,7 +166,7 @@ public class SubMenu : MonoBehaviour
 			readyBeginnerTimer -= Time.deltaTime;
 			if (readyBeginnerTimer <= 0)
 			{
-				isBegginningToGame = true;
+				isBeginningToGame = true;
 				readyBeginnerTimer = 0f;
 			}
 		}
@@ -188,11 +188,11 @@ public class SubMenu : MonoBehaviour
 				sprite.GetComponent<FadingMenuItem>().FadeOut(0f);
 			}
 		}
-		foreach (tk2dTextMesh sprite in textMeshesToMessWith)
+		foreach (tk2dTextMesh textMesh in textMeshesToMessWith)
 		{
-			if (sprite.gameObject.activeSelf)
+			if (textMesh.gameObject.activeSelf)
 			{
-				sprite.GetComponent<FadingMenuItem>().FadeOut(0f);
+				textMesh.GetComponent<FadingMenuItem>().FadeOut(0f);
 			}
 		}
 	}
