@@ -203,11 +203,12 @@ public class MatchTests : IDisposable
 		Assert.Equal("50", Play.Text("userCoinText"));
 		Assert.Equal("0", Play.Text("prizeText"));
 
+		// The answer comes within 3 s; a refusal hides it 2 s after, so no sooner than 3.5 s.
 		Driver.Click("replayButton");
-		Driver.Run(3.5f);
+		Driver.Run(3.1f);
 		if (Play.Text("replayText") == "Opponent Confirmed")
 		{
-			Driver.Run(3f);
+			Driver.Run(3.4f);
 			Assert.Equal("GameSceneWithAI", Driver.ActiveScene);
 		}
 		else
